@@ -1,0 +1,9 @@
+public enum BallShape
+{
+    /// <summary>
+    /// Shape used for the ball.
+    /// </summary>
+    Round,
+    Egg,
+    Square
+}
