@@ -74,23 +74,25 @@ namespace NDream.AirConsole
 
         private void Update()
         {
-            // Answers to persistent data requests and the end of an ad arrive a frame after the call.
-            List<List<string>> requests = new List<List<string>>(_pendingRequests);
-            _pendingRequests.Clear();
-            foreach (List<string> uids in requests)
-            {
-                JObject data = new JObject();
-                foreach (string uid in uids.Where(u => u != null))
-                    data[uid] = PersistentStore[uid] != null ? PersistentStore[uid].DeepClone() : new JObject();
-                if (onPersistentDataLoaded != null)
-                    onPersistentDataLoaded(data);
-            }
-
+            // The end of an ad and the answers to persistent data requests arrive a frame after
+            // the call. Each answer is taken off the queue before it is raised, so one whose
+            // handler throws is not raised again.
             if (_adPlaying)
             {
                 _adPlaying = false;
                 if (onAdComplete != null)
                     onAdComplete(true);
+            }
+
+            while (_pendingRequests.Count > 0)
+            {
+                List<string> uids = _pendingRequests[0];
+                _pendingRequests.RemoveAt(0);
+                JObject data = new JObject();
+                foreach (string uid in uids.Where(u => u != null))
+                    data[uid] = PersistentStore[uid] != null ? PersistentStore[uid].DeepClone() : new JObject();
+                if (onPersistentDataLoaded != null)
+                    onPersistentDataLoaded(data);
             }
         }
 
