@@ -4,9 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using Kartridge;
 using NDream.AirConsole;
-using NDream.AirConsole.Examples;
 
 public class GameUI : MonoBehaviour
 {

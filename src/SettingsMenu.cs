@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Kartridge.Accessibility;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif
