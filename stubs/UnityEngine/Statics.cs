@@ -277,3 +277,12 @@ namespace UnityEngine
         public static void LogException(Exception e) => Output?.WriteLine($"[exception] {e}");
     }
 }
+
+namespace UnityEngine
+{
+    /// <summary>Stand-in for Unity's screenshot call: nothing is drawn here, so it only says so.</summary>
+    public static class ScreenCapture
+    {
+        public static void CaptureScreenshot(string filename) => Console.WriteLine($"ScreenCapture: {filename} (no renderer, nothing saved)");
+    }
+}

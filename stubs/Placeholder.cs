@@ -1,2 +1,0 @@
-// Empty namespaces until their stand-ins land.
-namespace UnityEngine.UI {} namespace UnityEngine.EventSystems {}
