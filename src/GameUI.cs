@@ -742,6 +742,43 @@ public class GameUI : MonoBehaviour
     }
 
     /// <summary>
+    /// Shows a newly granted award. Unlike the other pop-ups it also plays once play has stopped,
+    /// since awards are granted as a round ends.
+    /// </summary>
+    public static void AwardPopUp(string name, string description, Sprite image)
+    {
+        _instance._achievementName.text = name;
+        _instance._achievementDescription.text = description;
+        _instance._achievementImage.sprite = image;
+        _instance.StartCoroutine(_instance.ShowAwardPopUp());
+    }
+
+    IEnumerator ShowAwardPopUp()
+    {
+        _achievementPopUp.SetActive(true);
+
+        if (_popUp["AwardPopUp"].time > 0)
+        {
+            if (_popUp["AwardPopUp"].time > 1 && _popUp["AwardPopUp"].time < 3)
+            {
+                _popUp["AwardPopUp"].time = 1;
+            }
+            else if (_popUp["AwardPopUp"].time > 3)
+            {
+                _popUp["AwardPopUp"].time = 4 - _popUp["AwardPopUp"].time;
+            }
+        }
+        else
+        {
+            _popUp["AwardPopUp"].time = 0;
+        }
+
+        _popUp.Play("AwardPopUp");
+
+        yield return null;
+    }
+
+    /// <summary>
     /// Skips a pop-up to its exit at the same look. While coming in, t becomes 4 − t (0.3 becomes
     /// 3.7). While held, it jumps to the start of the exit. Otherwise it goes to the end.
     /// </summary>

@@ -320,8 +320,8 @@ public class MultiModeMenu : MonoBehaviour {
         _multiModifierText.resizeTextMaxSize = bestFitCount;
 
         _playerProfileTexts.ForceOneLine().BestFit();
-        _playerStatTexts.Where(p => !string.IsNullOrEmpty(p.text) && _playerStatTexts.IndexOf(p) < 4).BestFit(matchWidth: true, excludeList: new List<string> { "Holes Played With Current Modifiers" });
-        _playerStatTexts.Where(p => !string.IsNullOrEmpty(p.text) && _playerStatTexts.IndexOf(p) > 3).BestFit(matchWidth: true, excludeList: new List<string> { "99999" });
+        _playerStatTexts.Where(p => !string.IsNullOrEmpty(p.text) && _playerStatTexts.IndexOf(p) < 4).BestFit(true, new List<string> { "Holes Played With Current Modifiers" });
+        _playerStatTexts.Where(p => !string.IsNullOrEmpty(p.text) && _playerStatTexts.IndexOf(p) > 3).BestFit(true, new List<string> { "99999" });
 
         _playerHandicapTexts.BestFit();
         _playerInvertXs.Concat(_playerInvertYs).BestFit(false);
