@@ -1,0 +1,2 @@
+// Empty namespaces until their stand-ins land.
+namespace UnityEngine.UI {} namespace UnityEngine.EventSystems {}
