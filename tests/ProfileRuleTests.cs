@@ -14,7 +14,7 @@ namespace Tests
     public class ProfileRuleTests
     {
         /// <summary>A first run: no saved data, default modes, the scene's SocialSystemToggle (no platform) awake.</summary>
-        public static void FreshStart()
+        internal static void FreshStart()
         {
             PlayerPrefs.FilePath = null;
             PlayerPrefs.DeleteAll();
