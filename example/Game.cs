@@ -28,6 +28,7 @@ namespace Example
         public void Start()
         {
             PlayerPrefs.Load(_options.PrefsFile);
+            Phones.Load(_options.PrefsFile);
             Engine.SceneBuilders["Menu"] = () => MenuScene.Build(_options);
             Engine.SceneBuilders["Main Scene"] = () => MainScene.Build(_options);
             Engine.LoadFirstScene("Menu");
@@ -38,6 +39,7 @@ namespace Example
         public void Stop()
         {
             PlayerPrefs.Save();
+            Phones.Save(_options.PrefsFile);
         }
 
         public void Execute(string line)
