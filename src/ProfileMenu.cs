@@ -395,7 +395,7 @@ public class ProfileMenu : MonoBehaviour
     {
         int bestFit = GetComponentsInChildren<Button>(true).BestFit(true, null);
         GetComponentsInChildren<Text>(true).Where(t => t.name == "Text").ToList().ForEach(t => t.fontSize = bestFit);
-        _profileNameInput.GetComponentInChildren<Text>().resizeTextMaxSize = bestFit;
+        _profileNameInput.GetComponentInChildren<Text>(true).resizeTextMaxSize = bestFit;
         
         (GetComponentsInChildren<Text>(true).Where(t => t.name == "Name").ToList() as IEnumerable<Component>)
             .BestFit(true, AwardmentTracking.UnlockedName);

@@ -359,7 +359,7 @@ public class SingleModeMenu : MonoBehaviour
         selections.AddRange(GetComponentsInChildren<RectTransform>().Where(r => r.name == "Backdrop").ToList());
         selections.AddRange(GetComponentsInChildren<ArrowSelectHighlight>().SelectMany(r => r.CenterObjects.ToList()));
         var resize = selections.BestFit();
-        _seedBox.GetComponentInChildren<Text>().fontSize = resize;
+        _seedBox.GetComponentInChildren<Text>(true).fontSize = resize;
         _modifierText.resizeTextMaxSize = resize;
         _profileText.resizeTextMaxSize = resize;
         _leaderboardObjects.ForceOneLine().BestFit();
