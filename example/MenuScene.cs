@@ -49,7 +49,6 @@ namespace Example
 
             var events = Obj("EventSystem");
             var eventSystem = events.AddComponent<EventSystem>();
-            events.AddComponent<StandaloneInputModule>();
 
             // Before the canvas, so its Update sees a selection before the prompts clear it.
             var properties = Obj("Menu Properties").AddComponent<GeneralMenuProperties>();
