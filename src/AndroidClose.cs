@@ -6,7 +6,7 @@
  * first active and interactable entry of _backButtons is the open panel's. Where two can be active
  * at once, the one listed first wins: the profile panel's cancel button comes before its
  * save/Back button, so a new profile is cancelled rather than created. With no Back button
- * active, as on the main menu, nothing happens.
+ * active, as on the main menu, it closes the game, as the main menu's "Exit" prompt says.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -32,9 +32,11 @@ public class AndroidClose : MonoBehaviour
                 if (backButton.gameObject.activeInHierarchy && backButton.interactable)
                 {
                     backButton.onClick.Invoke();
-                    break;
+                    return;
                 }
             }
+
+            GeneralMenuProperties.MainMenu.CloseGame();
         }
     }
 }
