@@ -80,7 +80,7 @@ namespace Example
                     Click(Rest(line, 1));
                     break;
                 case "type":
-                    Type(args[0], Rest(line, 2));
+                    Type(args[0], args.Length > 1 ? Rest(line, 2) : string.Empty);
                     break;
                 case "select":
                     var target = FindObject(Rest(line, 1), go => true);
@@ -212,6 +212,8 @@ namespace Example
             o.AppendLine($"selected: {(selected ? PathOf(selected.transform) : "none")}");
             foreach (var go in UnityEngine.Object.FindObjectsOfType<GameObject>())
             {
+                // A canvas group faded right out hides what is under it.
+                if (go.GetComponentsInParent<CanvasGroup>().Aggregate(1f, (a, g) => a * g.alpha) <= 0) continue;
                 var field = go.GetComponent<InputField>();
                 if (field != null) o.AppendLine($"{PathOf(go.transform)} = \"{field.text}\" (input)");
                 var text = go.GetComponent<Text>();

@@ -2,14 +2,14 @@
 // the menu, whose child 0 "Panel" is what opens and closes; one panel is open at a time.
 //   Main Menu: Single Player, Multiplayer, Profiles, Settings, Help, More Info (Exit hidden;
 //     Achievements and Leaderboards in "Play In" with Google Play or Game Center).
-//   Single Player: Profile, Mode and Seed Type arrows, Seed Box and Minus, Modifiers, the best
+//   Single Player: Profile, Mode and Seed Type arrows, Seed (box) and Minus, Modifiers, the best
 //     scores (Best 1-5), the mode's help, Back, Play.
 //   Multiplayer: Mode, Players and Length arrows, Modifiers, the mode's help, Seat 1-4 (Profile,
-//     Handicap, and a guest's Name and Invert X / Y, or a profile's stats), Back, Play.
+//     HandicapN, and a guest's NameN and Invert X / Y, or a profile's stats), Back, Play.
 //   Modifiers: Shape and Gravity arrows, Course and Ball check rows, Default, Random, Inverted Ball
 //     Size, the help arrows (Mod Help), Back.
 //   Profile Select: Slot 1-6, Page arrows, Guest (seats only), Back.
-//   Profile Menu: Edit Name (Name Input), Invert X / Y, Page arrows over awards (1-5) and stats
+//   Profile Menu: Edit Name (Rename, the name box), Invert X / Y, Page arrows over awards (1-5) and stats
 //     (6-11), Delete (Confirm Delete / Keep Profile), Save (reads Back or Create), Cancel.
 //   Settings (SettingsPanel.cs), Help (Page arrows over six pages), More Info (Credits, Website),
 //     Credits, and Button Prompts (shown while a controller is in use).
@@ -161,7 +161,7 @@ namespace Example
             var mode = ArrowToggle("Mode", panel, "18 Hole", () => _single.ChangeMode(-1), () => _single.ChangeMode(1), .32f, .68f, .62f, .75f);
             Backdrop(panel, "Seed", .1f, .59f, .3f, .66f);
             var seed = ArrowToggle("Seed Type", panel, "Random", () => _single.ChangeSeedText(-1), () => _single.ChangeSeedText(1), .32f, .59f, .62f, .66f);
-            var seedBox = Field("Seed Box", panel, "0", .32f, .5f, .55f, .57f);
+            var seedBox = Field("Seed", panel, "0", .32f, .5f, .55f, .57f);
             var minus = Button("Minus", panel, "-", () => _single.MinusSeed(), .56f, .5f, .62f, .57f);
             var warning = Ui("Seed Warning", panel, .1f, .44f, .62f, .5f);
             var warningText = Label("Text", warning, "");
@@ -249,11 +249,11 @@ namespace Example
                 Label("Title", seat, "Player " + (i + 1), 0, .92f, 1, 1);
                 _seatProfiles[i] = Button("Profile", seat, "", () => ChooseProfile(_multiPanel, seatNumber + 2), 0, .82f, 1, .9f);
                 Label("Handicap Label", seat, "Handicap", 0, .72f, .55f, .8f);
-                var handicap = Field("Handicap", seat, "0", .6f, .72f, 1, .8f);
+                var handicap = Field("Handicap" + (i + 1), seat, "0", .6f, .72f, 1, .8f);
                 handicap.onEndEdit.AddListener(_ => _multi.UpdatePlayers());
                 var guest = Ui("Guest", seat, 0, 0, 1, .7f);
                 // Saved guest names show from the start; UpdatePlayers keeps them in step after.
-                var name = Field("Name", guest, MultiplayerModeSettings.PlayerNames[i], 0, .85f, 1, 1);
+                var name = Field("Name" + (i + 1), guest, MultiplayerModeSettings.PlayerNames[i], 0, .85f, 1, 1);
                 name.onEndEdit.AddListener(_ => _multi.UpdatePlayers());
                 invertXs.Add(CheckRow("Invert X", guest, "Invert X", false, check => () => _multi.ChangeInvert(check), 0, .7f, 1, .82f));
                 invertYs.Add(CheckRow("Invert Y", guest, "Invert Y", false, check => () => _multi.ChangeInvert(check), 0, .55f, 1, .67f));
@@ -401,7 +401,7 @@ namespace Example
                 nameInput.gameObject.SetActive(true);
                 Select(nameInput.gameObject);
             }, .62f, .88f, .8f, .97f);
-            nameInput = Field("Name Input", panel, "", .2f, .88f, .6f, .97f);
+            nameInput = Field("Rename", panel, "", .2f, .88f, .6f, .97f);
             nameInput.onEndEdit.AddListener(_ =>
             {
                 _profile.ChangeName();
