@@ -217,7 +217,7 @@ namespace Example
                 var field = go.GetComponent<InputField>();
                 if (field != null) o.AppendLine($"{PathOf(go.transform)} = \"{field.text}\" (input)");
                 var text = go.GetComponent<Text>();
-                if (text != null && text.enabled && go.GetComponentInParent<InputField>() == null) o.AppendLine($"{PathOf(go.transform)} = \"{text.text}\"");
+                if (text != null && text.enabled && go.GetComponentInParent<InputField>() == null) o.AppendLine($"{PathOf(go.transform)} = \"{text.text}\" (size {text.fontSize})");
                 var button = go.GetComponent<Button>();
                 if (button != null && !button.IsInteractable()) o.AppendLine($"{PathOf(go.transform)} (not interactable)");
             }

@@ -14,7 +14,7 @@ namespace Example
     public static class MenuScene
     {
         /// <summary>The three placeholder clips' lengths in seconds, in playlist order.</summary>
-        public static readonly int[] TrackSeconds = { 150, 170, 130 };
+        public static readonly int[] TrackSeconds = { 60, 75, 45 };
 
         public static void Build(Options options)
         {
