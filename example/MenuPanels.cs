@@ -80,7 +80,7 @@ namespace Example
             var (holder, panel) = Holder("Main Menu");
             _mainPanel = panel;
             _main = holder.AddComponent<MainMenu>();
-            Heading("Title", panel, "Mini Golf", .2f, .72f, .8f, .92f);
+            _titles.Add(TitleColour(Heading("Title", panel, "Mini Golf", .2f, .72f, .8f, .92f)));
 
             // MainMenu.Awake puts the first five where they go with or without the sign-in row.
             var social = _options.Has("googleplay") || Application.platform == RuntimePlatform.IPhonePlayer;

@@ -3,7 +3,8 @@
 // "AirConsole" children), GameSettings, Music (KeepMusic), AirConsoleSettings, Main Camera
 // (CameraSet), EventSystem, Menu Properties (GeneralMenuProperties), Canvas (every menu, see
 // MenuPanels.cs), Title Canvas (the title the expo mode fades in), Back Action (AndroidClose) and
-// the decorative Hole (HoleCreation).
+// Course, the decorative hole (HoleCreation, its balls and pieces: Pieces.cs).
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -27,6 +28,7 @@ namespace Example
     {
         private readonly Options _options;
         private GameObject _canvas;
+        private readonly List<TextColorAdjust> _titles = new List<TextColorAdjust>();
 
         public MenuBuild(Options options)
         {
@@ -73,14 +75,18 @@ namespace Example
             var title = Ui("Title", titleCanvas);
             var titleAlpha = title.AddComponent<CanvasGroup>();
             titleAlpha.alpha = 0;
-            MenuKit.Heading("Text", title, "Mini Golf", .1f, .55f, .9f, .9f);
+            _titles.Add(TitleColour(MenuKit.Heading("Text", title, "Mini Golf", .1f, .55f, .9f, .9f)));
             properties.Set("_canvasAlpha", canvasAlpha).Set("_titleAlpha", titleAlpha);
 
             Obj("Back Action").AddComponent<AndroidClose>().Set("_backButtons", _backButtons);
 
-            // TODO(mainscene): the decorative hole, from the play scene's pieces (example/Pieces.cs),
-            // once that lands: HoleCreation with its three balls and piece prefabs.
+            // The decorative hole, rebuilt every 8 s; the titles turn dark or light with its sky.
+            Pieces.AddHoleCreation(Obj("Course").transform, _titles);
         }
+
+        /// <summary>A title over the sky: white on a dark one, black on a light one.</summary>
+        private static TextColorAdjust TitleColour(Text title) =>
+            title.gameObject.AddComponent<TextColorAdjust>().Set("_checkBack", true).Set("_mark", .5f);
 
         /// <summary>First, since every other Awake reads its flags.</summary>
         private void SocialToggle()
