@@ -101,6 +101,10 @@ namespace Example
             return t;
         }
 
+        /// <summary>Runs an action whenever the object is selected, as an EventTrigger's Select entry does.</summary>
+        public static void OnSelect(Component target, UnityAction action) =>
+            target.gameObject.AddComponent<SelectTrigger>().Selected.AddListener(action);
+
         public static void NoNavigation(Selectable s)
         {
             var nav = s.navigation;
@@ -179,5 +183,13 @@ namespace Example
             }
             return new Rect(min, size);
         }
+    }
+
+    /// <summary>Stands where Unity's EventTrigger would, with a Select entry only.</summary>
+    public class SelectTrigger : MonoBehaviour, ISelectHandler
+    {
+        public readonly UnityEvent Selected = new UnityEvent();
+
+        public void OnSelect(BaseEventData eventData) => Selected.Invoke();
     }
 }

@@ -318,6 +318,7 @@ namespace Example
             {
                 var index = i;
                 courseChecks.Add(CheckRow(courseNames[i], course, courseNames[i], false, _ => () => _mods.ChangeCourse(index), 0, 1 - (i + 1) * .25f, 1, 1 - i * .25f - .03f));
+                OnSelect(courseChecks[i].transform.parent.parent, () => _mods.HoverModHelp(2 + index));
             }
             var ball = Ui("Ball", panel, .52f, .38f, .95f, .77f);
             var ballChecks = new List<Text>();
@@ -326,11 +327,18 @@ namespace Example
             {
                 var index = i;
                 ballChecks.Add(CheckRow(ballNames[i], ball, ballNames[i], false, _ => () => _mods.ChangeBallMods(index), 0, 1 - (i + 1) * .25f, 1, 1 - i * .25f - .03f));
+                OnSelect(ballChecks[i].transform.parent.parent, () => _mods.HoverModHelp(6 + index));
             }
-            Button("Default", panel, "Default", () => _mods.ChangeToDefault(), .05f, .27f, .3f, .35f);
+            var standard = Button("Default", panel, "Default", () => _mods.ChangeToDefault(), .05f, .27f, .3f, .35f);
             var options = Ui("Options", panel, .33f, .27f, .95f, .35f);
             var random = CheckRow("Random", options, "Random Modifiers", false, _ => () => _mods.ChangeToRandom(), 0, 0, .48f, 1);
             var inverse = CheckRow("Inverted Ball Size", options, "Inverted Ball Size", false, _ => () => _mods.ChangeToInverse(), .52f, 0, 1, 1);
+            // Selecting a modifier shows its help.
+            OnSelect(shape.Row, () => _mods.HoverModHelp(0));
+            OnSelect(gravity.Row, () => _mods.HoverModHelp(1));
+            OnSelect(standard, () => _mods.HoverModHelp(9));
+            OnSelect(random.transform.parent.parent, () => _mods.HoverModHelp(10));
+            OnSelect(inverse.transform.parent.parent, () => _mods.HoverModHelp(11));
 
             // The help's arrows page through all twelve entries; its text sits in "Help".
             var modHelp = ArrowToggle("Mod Help", panel, "", () => _mods.ChangeModHelp(-1), () => _mods.ChangeModHelp(1), .05f, .12f, .95f, .25f);
