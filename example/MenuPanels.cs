@@ -9,8 +9,8 @@
 //   Modifiers: Shape and Gravity arrows, Course and Ball check rows, Default, Random, Inverted Ball
 //     Size, the help arrows (Mod Help), Back.
 //   Profile Select: Slot 1-6, Page arrows, Guest (seats only), Back.
-//   Profile Menu: Edit Name (Rename, the name box), Invert X / Y, Page arrows over awards (1-5) and stats
-//     (6-11), Delete (Confirm Delete / Keep Profile), Save (reads Back or Create), Cancel.
+//   Profile Menu: Edit Name (then Rename, the name box), Invert X / Y, Page arrows over awards
+//     (1-5) and stats (6-11), Delete (Confirm Delete / Keep Profile), Save (Back or Create), Cancel.
 //   Settings (SettingsPanel.cs), Help (Page arrows over six pages), More Info (Credits, Website),
 //     Credits, and Button Prompts (shown while a controller is in use).
 // Arrow toggles are clicked through their arrows ("Mode/Right"), check rows through their
