@@ -204,6 +204,10 @@ namespace Example
             Engine.Frame();
         }
 
+        /// <summary>A pop-up rests out of view until its "AwardPopUp" clip plays it in (and out again).</summary>
+        private static bool OutOfView(GameObject go) =>
+            go.GetComponentsInParent<Animation>().Any(a => a["AwardPopUp"] != null && !a.IsPlaying("AwardPopUp"));
+
         private void Show()
         {
             var o = new StringBuilder();
@@ -215,7 +219,7 @@ namespace Example
                 var field = go.GetComponent<InputField>();
                 if (field != null) o.AppendLine($"{PathOf(go.transform)} = \"{field.text}\" (input)");
                 var text = go.GetComponent<Text>();
-                if (text != null && text.enabled && go.GetComponentInParent<InputField>() == null) o.AppendLine($"{PathOf(go.transform)} = \"{text.text}\"");
+                if (text != null && text.enabled && go.GetComponentInParent<InputField>() == null && !OutOfView(go)) o.AppendLine($"{PathOf(go.transform)} = \"{text.text}\"");
                 var button = go.GetComponent<Button>();
                 if (button != null && !button.IsInteractable()) o.AppendLine($"{PathOf(go.transform)} (not interactable)");
             }

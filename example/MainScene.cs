@@ -22,14 +22,16 @@ namespace Example
         {
             // GameSettings switches between mouse and controller in play; one is built here unless
             // one lives on from the menu.
-            if (Object.FindObjectOfType<GameSettings>() == null) Obj("Game Settings", null, typeof(GameSettings));
+            if (Object.FindObjectOfType<GameSettings>() == null) Obj("Game Settings").AddComponent<GameSettings>();
 
-            var camera = Obj("Main Camera", null, typeof(Camera), typeof(AudioListener));
+            var camera = Obj("Main Camera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<AudioListener>();
             camera.GetComponent<Camera>().orthographic = true;
             camera.transform.position = new Vector3(0, 0, -10);
             camera.AddComponent<CameraSet>();
 
-            Obj("EventSystem", null, typeof(EventSystem));
+            Obj("EventSystem").AddComponent<EventSystem>();
 
             var prompts = PromptTypes.ToDictionary(t => t, t => new List<GameObject>());
 
