@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static Example.SceneKit;
+using Button = UnityEngine.UI.Button;
 
 namespace Example
 {
@@ -42,6 +43,7 @@ namespace Example
             scaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
             scaler.referenceResolution = new Vector2(1920, 1080);
             canvas.AddComponent<GraphicRaycaster>();
+            canvas.AddComponent<BestFit>();
 
             var border = Ui("Multi Border", canvas).AddComponent<Image>();
             border.color = Color.black;
@@ -56,9 +58,9 @@ namespace Example
             var topButtons = Ui("Top Buttons", hud, 0.7f, 0.9f, 0.99f, 0.99f);
             var gameUI = canvas.AddComponent<GameUI>();
             var scorecard = Ui("Scorecard", canvas).AddComponent<Scorecard>();
-            var zoom = Btn("Zoom", topButtons, "Zoom", gameUI.ToggleZoom, 0, 0, 0.32f, 1);
-            var scorecardButton = Btn("Scorecard", topButtons, "Scorecard", gameUI.ToggleScorecard, 0.34f, 0, 0.66f, 1);
-            var pause = Btn("Pause", topButtons, "Pause", GameUI.ShowPause, 0.68f, 0, 1, 1);
+            var zoom = MenuKit.Button("Zoom", topButtons, "Zoom", gameUI.ToggleZoom, 0, 0, 0.32f, 1);
+            var scorecardButton = MenuKit.Button("Scorecard", topButtons, "Scorecard", gameUI.ToggleScorecard, 0.34f, 0, 0.66f, 1);
+            var pause = MenuKit.Button("Pause", topButtons, "Pause", GameUI.ShowPause, 0.68f, 0, 1, 1);
 
             // Controller prompts: a glyph per controller type and a label, shown in controller mode.
             var controllerPrompt = Ui("Controller Prompt", hud, 0.7f, 0.8f, 0.99f, 0.9f);
@@ -74,20 +76,22 @@ namespace Example
             var quitMenu = Ui("Pause Menu", canvas, 0.3f, 0.2f, 0.7f, 0.8f);
             quitMenu.AddComponent<Image>();
             Label("Title", quitMenu, "Paused", 0.1f, 0.82f, 0.9f, 0.97f);
-            var resume = Btn("Resume", quitMenu, "Resume", GameUI.HideMenu, 0.1f, 0.62f, 0.9f, 0.77f);
-            var settingsButton = Btn("Settings", quitMenu, "Settings", null, 0.1f, 0.43f, 0.9f, 0.58f);
-            var restart = Btn("Restart", quitMenu, "Restart", scorecard.Restart, 0.1f, 0.24f, 0.9f, 0.39f);
-            var mainMenu = Btn("Main Menu", quitMenu, "Main Menu", gameUI.QuitToMenu, 0.1f, 0.05f, 0.9f, 0.2f);
-            Vertical(resume, settingsButton, restart, mainMenu);
+            var resume = MenuKit.Button("Resume", quitMenu, "Resume", GameUI.HideMenu, 0.1f, 0.62f, 0.9f, 0.77f);
+            var settingsButton = MenuKit.Button("Settings", quitMenu, "Settings", null, 0.1f, 0.43f, 0.9f, 0.58f);
+            var restart = MenuKit.Button("Restart", quitMenu, "Restart", scorecard.Restart, 0.1f, 0.24f, 0.9f, 0.39f);
+            MenuKit.Button("Main Menu", quitMenu, "Main Menu", gameUI.QuitToMenu, 0.1f, 0.05f, 0.9f, 0.2f);
+            MenuKit.LinkNavigation(quitMenu);
             quitMenu.SetActive(false);
 
-            var settings = Settings(canvas);
-            var settingsMenu = settings.GetComponent<SettingsMenu>();
+            // The settings page (SettingsPanel.cs): its "Panel" opens from the pause menu; Back closes it.
+            var settingsMenu = SettingsPanel.Build(canvas, GameUI.HideMenu);
+            var settings = settingsMenu.transform.Find("Panel").gameObject;
             settingsButton.onClick.AddListener(() =>
             {
                 settings.SetActive(true);
-                if (settingsMenu != null) settingsMenu.SetProfile();
-                EventSystem.current.SetSelectedGameObject(FirstSelectable(settings));
+                settingsMenu.SetProfile();
+                var screen = settings.transform.Find("Screen");
+                MenuKit.Select((screen.gameObject.activeSelf ? screen.Find("Pre Change/Resolution") : settings.transform.Find("Volume Row/Volume")).gameObject);
             });
 
             // The scorecard: mid-round "Current scores" with Close, at the end the result with Play
@@ -118,19 +122,19 @@ namespace Example
             var finalScore = Label("Final Score", card, "", 0.52f, 0.26f, 0.9f, 0.34f);
             var buttons = Ui("Buttons", card, 0.1f, 0.05f, 0.9f, 0.2f);
             buttons.AddComponent<CanvasGroup>();
-            var leaderboard = Btn("Leaderboard", buttons, "Leaderboard", scorecard.ShowLeaderboard, 0, 0, 0.3f, 1);
-            var playAgain = Btn("Play Again", buttons, "Play Again", scorecard.Restart, 0.35f, 0, 0.65f, 1);
-            var menu = Btn("Menu", buttons, "Menu", gameUI.QuitToMenu, 0.7f, 0, 1, 1);
-            leaderboard.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnRight = playAgain };
+            var leaderboard = MenuKit.Button("Leaderboard", buttons, "Leaderboard", scorecard.ShowLeaderboard, 0, 0, 0.3f, 1);
+            var playAgain = MenuKit.Button("Play Again", buttons, "Play Again", scorecard.Restart, 0.35f, 0, 0.65f, 1);
+            MenuKit.Button("Menu", buttons, "Menu", gameUI.QuitToMenu, 0.7f, 0, 1, 1);
             // Sharing has no script behind it in this build; the object stays hidden.
             var share = Ui("Share", buttons, 0.7f, 1.05f, 1, 1.5f);
             share.SetActive(false);
-            var close = Btn("Close", card, "Close", gameUI.ToggleScorecard, 0.35f, 0.05f, 0.65f, 0.2f);
+            var close = MenuKit.Button("Close", card, "Close", gameUI.ToggleScorecard, 0.35f, 0.05f, 0.65f, 0.2f);
             close.gameObject.AddComponent<CanvasGroup>();
             var menuSelectPrompt = Prompt("Menu Select Prompt", card, prompts, 0.02f, 0.08f, 0.02f, 0.12f);
             var templates = Ui("Templates", scorecard.gameObject);
             var number = Label("Number", templates, "");
             templates.SetActive(false);
+            MenuKit.LinkNavigation(card);
             card.SetActive(false);
 
             // Pop-ups: each plays its clip in, holds and goes out; a click sends it out at once.
@@ -299,31 +303,6 @@ namespace Example
             return prompt;
         }
 
-        private static void Vertical(params Button[] column)
-        {
-            for (int i = 0; i < column.Length; i++)
-            {
-                column[i].navigation = new Navigation
-                {
-                    mode = Navigation.Mode.Explicit,
-                    selectOnUp = i > 0 ? column[i - 1] : null,
-                    selectOnDown = i < column.Length - 1 ? column[i + 1] : null
-                };
-            }
-        }
-
-        private static GameObject FirstSelectable(GameObject panel) =>
-            panel.GetComponentsInChildren<Selectable>().FirstOrDefault(s => s.IsInteractable())?.gameObject;
-
-        /// <summary>The in-play settings page (volume, controller prompts, inverted aim per player).</summary>
-        private static GameObject Settings(GameObject canvas)
-        {
-            // Until the menu's SettingsPanel builder lands: an empty page.
-            var settings = Ui("Settings Menu", canvas, 0.2f, 0.1f, 0.8f, 0.9f);
-            settings.SetActive(false);
-            return settings;
-        }
-
         private static Animation PopUpAnimation(GameObject go, string clipName, float length, bool loop = false)
         {
             var animation = go.AddComponent<Animation>();
@@ -335,7 +314,9 @@ namespace Example
 
         private static void DismissOnClick(GameObject popUp, GameUI gameUI, Animation animation)
         {
-            popUp.AddComponent<Button>().onClick.AddListener(() => gameUI.EndPopUp(animation));
+            var button = popUp.AddComponent<Button>();
+            button.onClick.AddListener(() => gameUI.EndPopUp(animation));
+            MenuKit.NoNavigation(button);
         }
 
         /// <summary>A tutorial hint: a looping clip named after the input; controller hints scale their first child.</summary>
