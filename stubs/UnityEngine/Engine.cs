@@ -410,6 +410,9 @@ namespace UnityEngine
             {
                 if (root.activeInHierarchy) HierarchyActiveChanged(root, true);
             }
+            // What the new scene destroyed while waking (a second copy of a kept object) goes with
+            // the load, before it would run a frame.
+            RunDestroys();
             SceneManager.RaiseLoaded(ActiveScene);
         }
     }
