@@ -10,7 +10,7 @@ public class GameSettings : MonoBehaviour {
 			Controller = true;
 		}
 
-		ChangeControllerType(PlayerPrefs.GetInt("Controller Type", 0));
+		ChangeControllerType(PlayerPrefs.GetInt("Controller Type", 0) - ControllerType);
 	}
 	
 	void Update () 
@@ -30,8 +30,8 @@ public class GameSettings : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The value is added as a step, not set; Awake passes the stored value starting from zero, so
-	/// the saved type is restored. The range wraps 0..2, e.g. 2 + 1 gives 0.
+	/// The value is added as a step, not set; Awake passes the stored value less the current type, so
+	/// the saved type is restored on every scene load. The range wraps 0..2, e.g. 2 + 1 gives 0.
 	/// </summary>
 	public static void ChangeControllerType(int change)
 	{
