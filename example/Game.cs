@@ -82,7 +82,7 @@ namespace Example
                     Click(Rest(line, 1));
                     break;
                 case "type":
-                    Type(args[0], Rest(line, 2));
+                    Type(args[0], args.Length > 1 ? Rest(line, 2) : string.Empty);
                     break;
                 case "select":
                     var target = FindObject(Rest(line, 1), go => true);
@@ -206,6 +206,10 @@ namespace Example
             Engine.Frame();
         }
 
+        /// <summary>A pop-up rests out of view until its "AwardPopUp" clip plays it in (and out again).</summary>
+        private static bool OutOfView(GameObject go) =>
+            go.GetComponentsInParent<Animation>().Any(a => a["AwardPopUp"] != null && !a.IsPlaying("AwardPopUp"));
+
         private void Show()
         {
             var o = new StringBuilder();
@@ -214,14 +218,16 @@ namespace Example
             o.AppendLine($"selected: {(selected ? PathOf(selected.transform) : "none")}");
             foreach (var go in UnityEngine.Object.FindObjectsOfType<GameObject>())
             {
+                // A canvas group faded right out hides what is under it.
+                if (go.GetComponentsInParent<CanvasGroup>().Aggregate(1f, (a, g) => a * g.alpha) <= 0) continue;
                 var field = go.GetComponent<InputField>();
                 if (field != null) o.AppendLine($"{PathOf(go.transform)} = \"{field.text}\" (input)");
                 var text = go.GetComponent<Text>();
-                if (text != null && text.enabled && go.GetComponentInParent<InputField>() == null) o.AppendLine($"{PathOf(go.transform)} = \"{text.text}\"");
+                if (text != null && text.enabled && go.GetComponentInParent<InputField>() == null && !OutOfView(go)) o.AppendLine($"{PathOf(go.transform)} = \"{text.text}\" (size {text.fontSize})");
                 var button = go.GetComponent<Button>();
                 if (button != null && !button.IsInteractable()) o.AppendLine($"{PathOf(go.transform)} (not interactable)");
             }
-            if (BallProperties.CurrentBall)
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Main Scene" && BallProperties.CurrentBall)
             {
                 var p = BallProperties.CurrentBall.transform.position;
                 o.AppendLine($"ball: {p.x:F2}, {p.y:F2}");
