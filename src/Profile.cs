@@ -57,7 +57,10 @@ public class Profile
     private void OnPersistentDataLoaded(JToken data)
     {
         // Only the block stored under this profile's AirConsole UID is read; its properties
-        // overwrite any cached value with the same key and add new keys.
+        // overwrite any cached value with the same key and add new keys. Every profile hears
+        // every answer, so one that holds no block for this UID is left alone.
+        if (data[AirConsole.instance.GetUID(ProfileNumber)] == null)
+            return;
         foreach (JProperty prop in ((IEnumerable)data[AirConsole.instance.GetUID(ProfileNumber)]).OfType<JProperty>())
         {
             if (_airConsoleValues.ContainsKey(prop.Name))
