@@ -1,6 +1,6 @@
 // The "Menu" scene, built in code as Unity would load it from the scene file.
 // Top level, in the order their Awake runs: SocialSystemToggle (with its inactive "GameJoltAPI" and
-// "AirConsole" children), GameSettings, Music (KeepMusic), AirConsoleSettings, Main Camera
+// "AirConsole" children; AirConsoleSettings rides on the latter), GameSettings, Music (KeepMusic), Main Camera
 // (CameraSet), EventSystem, Menu Properties (GeneralMenuProperties), Canvas (every menu, see
 // MenuPanels.cs), Title Canvas (the title the expo mode fades in), Back Action (AndroidClose) and
 // Course, the decorative hole (HoleCreation, its balls and pieces: Pieces.cs).
@@ -40,7 +40,6 @@ namespace Example
             SocialToggle();
             Obj("GameSettings").AddComponent<GameSettings>();
             Music();
-            Obj("AirConsoleSettings").AddComponent<AirConsoleSettings>();
 
             var camera = Obj("Main Camera");
             camera.tag = "MainCamera";
@@ -104,6 +103,9 @@ namespace Example
             var air = Obj("AirConsole", social);
             air.SetActive(false);
             air.AddComponent<NDream.AirConsole.AirConsole>();
+            // Kept with the plug-in across scene loads: it follows every scene (sceneLoaded) and
+            // keeps resending the views and the background colour in play too.
+            air.AddComponent<AirConsoleSettings>();
         }
 
         private void Music()
