@@ -41,6 +41,9 @@ namespace NDream.AirConsole
         /// <summary>Each line a phone received, as printed.</summary>
         public readonly List<string> Sent = new List<string>();
 
+        /// <summary>How long an ad plays, in seconds of game time.</summary>
+        public float AdSeconds = 3f;
+
         /// <summary>How many ads were shown.</summary>
         public int AdsShown { get; private set; }
 
@@ -59,6 +62,7 @@ namespace NDream.AirConsole
         private readonly List<List<string>> _pendingRequests = new List<List<string>>();
         private bool _ready;
         private bool _adPlaying;
+        private float _adEnd;
 
         private void Awake()
         {
@@ -74,12 +78,13 @@ namespace NDream.AirConsole
 
         private void Update()
         {
-            // The end of an ad and the answers to persistent data requests arrive a frame after
-            // the call. Each answer is taken off the queue before it is raised, so one whose
-            // handler throws is not raised again.
-            if (_adPlaying)
+            // An ad ends AdSeconds after it starts; the answers to persistent data requests
+            // arrive a frame after the call. Each answer is taken off the queue before it is
+            // raised, so one whose handler throws is not raised again.
+            if (_adPlaying && Time.time >= _adEnd)
             {
                 _adPlaying = false;
+                Console.WriteLine("AirConsole: ad finished");
                 if (onAdComplete != null)
                     onAdComplete(true);
             }
@@ -156,12 +161,13 @@ namespace NDream.AirConsole
             _pendingRequests.Add(new List<string>(uids));
         }
 
-        /// <summary>Plays an ad: onAdShow now, onAdComplete on the next frame. A call while one plays is ignored.</summary>
+        /// <summary>Plays an ad: onAdShow now, onAdComplete once it has played AdSeconds. A call while one plays is ignored.</summary>
         public void ShowAd()
         {
             if (_adPlaying)
                 return;
             _adPlaying = true;
+            _adEnd = Time.time + AdSeconds;
             AdsShown++;
             Console.WriteLine("AirConsole: ad shown");
             if (onAdShow != null)
