@@ -232,7 +232,9 @@ namespace Example
                 var p = BallProperties.CurrentBall.transform.position;
                 o.AppendLine($"ball: {p.x:F2}, {p.y:F2}");
                 o.AppendLine($"hole: {BallProperties.HoleBounds.center.x:F2}, {BallProperties.HoleBounds.center.y:F2}");
+                o.AppendLine($"camera size: {CameraSet.Camera.orthographicSize:F2}");
             }
+            o.AppendLine($"volume: {AudioListener.volume:0.##}");
             _out.Write(o.ToString());
         }
     }
