@@ -17,6 +17,7 @@ namespace Example
     {
         public const int BallLayer = 8;
         public const int WallLayer = 9;
+        public const int HoleLayer = 11;
         public const int GroundLayer = 12;
         public const int PortalWallLayer = 13;
 
@@ -43,6 +44,7 @@ namespace Example
             while (names.Count < 32) names.Add("");
             names[BallLayer] = "Ball";
             names[WallLayer] = "Wall";
+            names[HoleLayer] = "Hole";
             names[GroundLayer] = "Ground";
             names[PortalWallLayer] = "PortalWall";
             LayerMask.Names = names.ToArray();
@@ -140,8 +142,9 @@ namespace Example
             return mask;
         }
 
-        /// <summary>The hole piece (2.2 wide once placed): ground either side of a cup CupWidth wide whose
-        /// floor, "Empty Hole", is the rectangle a resting ball must touch to count as holed.</summary>
+        /// <summary>The hole piece (2.2 wide once placed): ground either side of a cup CupWidth wide and its
+        /// floor; "Empty Hole" is the cup's inside (a trigger on its own layer), the rectangle a resting ball
+        /// must meet to count as holed. Its top stays below the rim, so a ball resting on the rim is not in.</summary>
         private static GameObject Hole(Transform prefabs)
         {
             var hole = Piece("Hole", prefabs);
@@ -149,7 +152,10 @@ namespace Example
             float cup = CupWidth / 2.2f * 0.5f;
             Box("Left", hole.transform, -0.5f, -0.5f, -cup, 0.5f);
             Box("Right", hole.transform, cup, -0.5f, 0.5f, 0.5f);
-            Box("Empty Hole", hole.transform, -cup, -0.5f, cup, 0.5f - CupDepth);
+            Box("Cup Floor", hole.transform, -cup, -0.5f, cup, 0.5f - CupDepth);
+            var inside = Box("Empty Hole", hole.transform, -cup, 0.5f - CupDepth, cup, 0.5f - CupDepth / 4);
+            inside.layer = HoleLayer;
+            inside.GetComponent<BoxCollider2D>().isTrigger = true;
             return hole;
         }
 
