@@ -418,7 +418,6 @@ public class Scorecard : MonoBehaviour
     public void Multi(bool midRound = false)
     {
         _gameEndScreen.SetActive(true);
-        _gameEndText.text = "Round finished!";
 
         _leaderboardButton.SetActive(false);
         _shareButton.SetActive(false);
