@@ -55,6 +55,105 @@ namespace Tests
         private static JsonElement Ints(string prefs) => JsonDocument.Parse(File.ReadAllText(prefs)).RootElement.GetProperty("ints");
 
         [Fact]
+        public void J10_ASetSeedRoundIsAimedHoledFinishedAndReplayed()
+        {
+            var shows = Shows(ExampleRun.Play(@"frames 2
+click Single Player
+click Mode/Right
+click Seed Type/Right
+type Seed 12345
+click Play
+frames 2
+show
+axis Aim Stick H -0.4
+axis Aim Stick V 0.8578
+frames 2
+show
+press Aim Button
+frames 1
+axis Aim Stick H 0
+axis Aim Stick V 0
+wait 7
+show
+mouse down 640 360
+mouse move 566.6 340.3
+show
+mouse up 566.6 340.3
+wait 7
+show
+mouse down 640 360
+mouse up 432.3 152.3
+wait 7
+show
+" + string.Concat(Enumerable.Repeat("key Delete\nwait 3\n", 6)) + @"show
+key Delete
+frames 2
+show
+click Play Again
+frames 2
+show
+", null, "--platform", "WindowsEditor"));
+            Has(shows[0], "HUD/Hole = \"Hole: 1\"", "HUD/Shot = \"Shot: 1\"", "HUD/Left = \"Shots Until Loss: 5\"", "HUD/Shot Power = \"\"");
+            // The stick aims (power is how far it is pushed); the Aim Button shoots.
+            Has(shows[1], "HUD/Shot Power = \"Shot Power: 100%\"");
+            // A full shot crosses most of the course and stops short of the cup.
+            Has(shows[2], "HUD/Shot = \"Shot: 2\"", "HUD/Left = \"Shots Until Loss: 4\"");
+            Assert.True(X(shows[2]) > 4);
+            // A mouse drag away from the ball aims; letting go chips it in: a birdie.
+            Has(shows[3], "HUD/Shot Power = \"Shot Power: 21%\"");
+            Has(shows[4], "HUD/Hole = \"Hole: 2\"", "HUD/Shot = \"Shot: 1\"", "HUD/Score = \"Score: -1\"", "HUD/Left = \"Shots Until Loss: 6\"");
+            Assert.NotEqual(Cup(shows[0]), Cup(shows[4]));
+            // A well aimed shot drops straight in.
+            Has(shows[5], "HUD/Hole = \"Hole: 3\"", "HUD/Score = \"Score: -3\"");
+            Has(shows[6], "HUD/Hole = \"Hole: 9\"");
+            Has(shows[7], "Card/Title = \"Round finished!\"", "Card/Mode = \"9 Hole\"", "Card/Seed = \"Seed: 12345\"", "Card/Final Score = \"Final Score: 10\"",
+                "Card/Best Score = \"\"", "Card/Table/Score Total = \"10\"", "Card/Table/Par Total = \"27\"");
+            Assert.Equal(new[] { "2", "1", "1", "1", "1", "1", "1", "1", "1" }, Texts(shows[7], "Score for Hole"));
+            Lacks(shows[7], "HUD/");
+            // Play Again: the same seed lays out the same course.
+            Has(shows[8], "HUD/Hole = \"Hole: 1\"", "HUD/Shot = \"Shot: 1\"");
+            Assert.Equal((Ball(shows[0]), Cup(shows[0])), (Ball(shows[8]), Cup(shows[8])));
+        }
+
+        [Fact]
+        public void J10_EachModifierChangesPlay()
+        {
+            const string again = "click Pause\nclick Main Menu\nframes 2\nclick Single Player\nclick Modifiers\nclick Default\n";
+            var shows = Shows(ExampleRun.Play(@"frames 2
+click Single Player
+click Seed Type/Right
+type Seed 12345
+click Play
+frames 2
+show
+" + Shot(70, 0.5) + "show\nclick Pause\nclick Restart\nframes 2\n" + Shot(45, 0.4) + "show\n"
+              + again + "click Gravity/Right\nclick Back\nclick Play\nframes 2\n" + Shot(70, 0.5, 14) + "show\n"
+              + again + "click Portal Walls/Toggle\nclick Back\nclick Play\nframes 2\n" + Shot(135, 0.6) + "show\n"
+              + again + "click Sticky Ball/Toggle\nclick Back\nclick Play\nframes 2\n" + Shot(45, 0.4) + "show\n"
+              + again + "click No Grow/Toggle\nclick Back\nclick Play\nframes 2\nshow\n" + Tiny + "show\n"
+              + again + "click Inverted Ball Size/Toggle\nclick Back\nclick Play\nframes 2\n" + Tiny + "show\n"
+              + again + "click Shape/Right\nclick Shape/Right\nclick Hilly/Toggle\nclick Curves/Toggle\nclick Invisiball/Toggle\nclick Back\nclick Play\nframes 2\nclick Scorecard\nshow\nclick Close\n"
+              + again + "click Random/Toggle\nclick Back\nclick Play\nframes 2\nshow\n"));
+            var start = shows[0];
+            // Mars gravity carries the same shot much farther.
+            Assert.True(X(shows[3]) > X(shows[1]) + 5);
+            // Portal walls: through the left wall, in at the right.
+            Assert.True(X(shows[4]) > 9);
+            // Sticky: the ball stays where it first hits, on the slope's face.
+            Assert.True(Y(shows[5]) > Y(shows[2]) + 0.3);
+            Has(shows[5], "HUD/Shot = \"Shot: 2\"");
+            // No Grow keeps the smallest ball; Inverted Ball Size shrinks it at rest.
+            Assert.True(Y(shows[6]) < Y(start));
+            Assert.Equal(Ball(shows[6]), Ball(shows[7]));
+            Assert.True(Y(shows[8]) < Y(start));
+            // Shape, course and Invisiball show in the mode; flat lands only make another course.
+            Has(shows[9], "Card/Mode = \"Square Ball, Flat Lands, Invisiball 18 Hole\"");
+            Assert.NotEqual(Cup(start), Cup(shows[9]));
+            // Random modifiers: the hole's draw shows at the bottom.
+            Has(shows[10], "Modifier Pop Up/Text = \"Square Ball, Mars Gravity, Portal Walls, Sticky Ball\"");
+        }
+
+        [Fact]
         public void J10_RandomAndDailySeedsAndTheGrowModes()
         {
             var day = DateTime.Now.Date;
