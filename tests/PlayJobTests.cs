@@ -221,6 +221,61 @@ show
         }
 
         [Fact]
+        public void J13_EndlessHoleSavesTheRunTheBestTheStatsAndAnAward()
+        {
+            // A player whose endless run is saved at its start (the seed of its first hole).
+            var prefs = ExampleRun.NewPrefs();
+            File.WriteAllText(prefs, "{\"ints\":{\"Profile 0 Current Seed Endless\":99},\"floats\":{},\"strings\":{\"Profile 0 Name\":\"Player\"}}");
+            var shows = Shows(ExampleRun.Play(@"frames 2
+click Single Player
+click Mode/Right
+click Mode/Right
+click Play
+frames 2
+show
+" + Shot(30, 0.75, 4) + @"show
+wait 3
+show
+click Pause
+show
+click Main Menu
+frames 2
+click Single Player
+show
+click Play
+frames 2
+show
+click Pause
+click Main Menu
+frames 2
+click Profiles
+click Slot 1
+show
+click Page/Right
+click Page/Right
+click Page/Right
+click Page/Right
+click Page/Right
+click Page/Right
+show
+", prefs));
+            Has(shows[0], "HUD/Hole = \"Hole: 1\"", "HUD/Score = \"Score: +/-0\"", "HUD/Left = \"Shots Until Loss: 4\"");
+            // A hole in one: par is 2 a hole in Endless.
+            Has(shows[1], "HUD/Hole = \"Hole: 2\"", "HUD/Score = \"Score: -1\"", "Award Pop Up/Name = \"Opening Ace\"");
+            Lacks(shows[2], "Award Pop Up/");
+            Has(shows[3], "Pause Menu/Restart (not interactable)");
+            // The best run shows in the menu; Play resumes on the same hole 2.
+            Has(shows[4], "Best 1/Image/Name = \"Player\"", "Best 1/Image/Score = \"1\"");
+            Has(shows[5], "HUD/Hole = \"Hole: 2\"", "HUD/Score = \"Score: -1\"");
+            Assert.Equal((Ball(shows[2]), Cup(shows[2])), (Ball(shows[5]), Cup(shows[5])));
+            // The profile's awards and stats pages.
+            Has(shows[6], "Award 1/Name = \"Off the Tee\"", "Award 2/Name = \"Hole in One\"", "Award 3/Name = \"Locked\"", "Award 6/Name = \"Opening Ace\"");
+            Has(shows[7], "Page/Value = \"Page 7\"", "Row 4/Stat = \"Endless\"");
+            Assert.Equal(("1", "1", "1"), (Text(shows[7], "Row 4/Holes"), Text(shows[7], "Row 4/Shots"), Text(shows[7], "Row 4/Holes In One")));
+            Assert.Equal((1, 1), (Ints(prefs).GetProperty("Profile 0 Current Hole Endless").GetInt32(), Ints(prefs).GetProperty("Profile 0 Best Score Endless ").GetInt32()));
+        }
+
+        [Fact]
         public void J11_MatchPlayWithAGuestEndsEarlyAndCountsTheWin()
         {
             var prefs = ExampleRun.NewPrefs();
