@@ -221,7 +221,7 @@ namespace Example
                 var button = go.GetComponent<Button>();
                 if (button != null && !button.IsInteractable()) o.AppendLine($"{PathOf(go.transform)} (not interactable)");
             }
-            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Main Scene" && BallProperties.CurrentBall)
+            if (BallProperties.CurrentBall)
             {
                 var p = BallProperties.CurrentBall.transform.position;
                 o.AppendLine($"ball: {p.x:F2}, {p.y:F2}");
