@@ -37,6 +37,7 @@ namespace Example
 
         public void Stop()
         {
+            Engine.Exit();
             PlayerPrefs.Save();
         }
 

@@ -106,6 +106,12 @@ namespace UnityEngine
             while (Time.time < end - 1e-6f && !QuitRequested) Frame();
         }
 
+        /// <summary>The player exits: every object is destroyed (OnDisable, OnDestroy), as Unity does on quitting.</summary>
+        public static void Exit()
+        {
+            foreach (var go in Live.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
+        }
+
         /// <summary>Sends a message to every running behaviour (OnApplicationFocus and the like).</summary>
         public static void Broadcast(string methodName, params object[] args)
         {
