@@ -92,6 +92,7 @@ namespace Example
                 .Set("_kartridge", _options.Has("kartridge"))
                 .Set("_airConsole", _options.Has("airconsole"))
                 .Set("_expoMode", _options.Has("expo"));
+            SocialLists.Fill(social.GetComponent<SocialSystemToggle>());
             var jolt = Obj("GameJoltAPI", social);
             jolt.SetActive(false);
             jolt.AddComponent<GameJolt.API.GameJoltAPI>();
