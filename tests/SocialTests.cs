@@ -1,8 +1,12 @@
-// J14, social platforms: the rules in SocialSystemToggle that route scores and awards (the table,
-// leaderboard or stat by mode and award, a guest or a signed-in user, signed in or not, the first
-// platform on), run in this process with the example's lists.
+// J14, social platforms: each played through the example's scenes with its option, asserting on
+// the lines the stand-ins print; then the rules in SocialSystemToggle that route scores and awards
+// (the table, leaderboard or stat by mode and award, a guest or a signed-in user, signed in or not,
+// the first platform on), run in this process with the example's lists.
 using System;
+using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text.Json;
 using Example;
 using GameJolt.API;
 using GameJolt.API.Objects;
@@ -13,6 +17,85 @@ using Xunit;
 
 namespace Tests
 {
+    public class SocialJobTests
+    {
+        private const string Shot = "mouse down 900 500\nmouse move 950 500\nmouse up 950 500\nwait 4\n";
+
+        /// <summary>Endless from the menu, four short shots: three over par, game over with no hole finished.</summary>
+        private static readonly string EndlessGameOver = "click Single Player\nclick Mode/Right\nclick Mode/Right\nclick Play\nframes 2\n" + string.Concat(Enumerable.Repeat(Shot, 4));
+
+        private static string[] Lines(string output, string platform) =>
+            output.Split('\n').Where(l => l.StartsWith(platform + ": ")).Select(l => l.Substring(platform.Length + 2).TrimEnd()).ToArray();
+
+        private static string Prefs(string json)
+        {
+            var path = ExampleRun.NewPrefs();
+            File.WriteAllText(path, json);
+            return path;
+        }
+
+        [Fact]
+        public void J14_GameJoltTakesAGuestScoreOnTheModesTableAndUnlocksTheRoundsTrophies()
+        {
+            // Timed Grow ends when the ball has grown nine times, every 15 s.
+            var output = ExampleRun.Play("frames 2\nclick Single Player\nclick Mode/Left\nclick Mode/Left\nclick Mode/Left\nclick Play\nwait 136\nquit\n", null, "--social", "gamejolt");
+            Assert.Equal(new[]
+            {
+                "trophy 212 looked up, locked", "trophy 212 unlocked", "trophy 213 looked up, locked", "trophy 213 unlocked",
+                "score 0 (\"0\") to table 103 as guest Guest"
+            }, Lines(output, "GameJolt"));
+        }
+
+        [Fact]
+        public void J14_GooglePlaySignsInFromTheMenuKeepsTheFlagReportsAndOpensBoards()
+        {
+            // Signed out last time: no sign-in on start; the first button press signs in.
+            var prefs = Prefs("{\"ints\":{\"Play Log In\":0},\"floats\":{},\"strings\":{}}");
+            var output = ExampleRun.Play("frames 2\nshow\nclick Achievements\nclick Achievements\nclick Leaderboards\n" + EndlessGameOver + "show\nclick Leaderboard\nquit\n", prefs, "--social", "googleplay");
+            Assert.True(output.IndexOf("Play In/Leaderboards/Text") < output.IndexOf("Google Play: signed in"));
+            Assert.Contains("Scorecard/Card/Buttons/Leaderboard/Text", output);
+            Assert.Equal(new[]
+            {
+                "signed in", "achievements screen opened", "leaderboard screen opened",
+                "achievement play.award.12 progress 100", "achievement play.award.13 progress 100", "score 0 to leaderboard play.leaderboard.endless",
+                "leaderboard screen opened at play.leaderboard.endless"
+            }, Lines(output, "Google Play"));
+            Assert.Equal(1, JsonDocument.Parse(File.ReadAllText(prefs)).RootElement.GetProperty("ints").GetProperty("Play Log In").GetInt32());
+
+            Assert.Equal(new[] { "signed in" }, Lines(ExampleRun.Play("frames 2\nquit\n", prefs, "--social", "googleplay"), "Google Play"));
+        }
+
+        [Fact]
+        public void J14_GameCenterSignsInOnStartReportsAndOpensBoards()
+        {
+            var output = ExampleRun.Play("frames 2\nshow\nclick Leaderboards\nclick Achievements\n" + EndlessGameOver + "show\nquit\n", null, "--platform", "IPhonePlayer");
+            Assert.Contains("Play In/Achievements/Text", output);
+            // The scorecard's leaderboard button is Google Play's alone.
+            Assert.DoesNotContain("Buttons/Leaderboard/Text", output);
+            Assert.Equal(new[]
+            {
+                "signed in", "leaderboard screen opened", "achievements screen opened",
+                "achievement gc.award.12 progress 100", "achievement gc.award.13 progress 100", "score 0 to leaderboard gc.leaderboard.endless"
+            }, Lines(output, "Game Center"));
+        }
+
+        [Fact]
+        public void J14_KartridgeResubmitsBestsAcrossProfilesOnSignInSendsScoresAndShutsDownOnce()
+        {
+            // Bests of none, 40 and 25: the lowest counts in 18 Hole, the highest in Endless.
+            var prefs = Prefs(@"{""ints"":{""Profile 1 Best Score 18 Hole "":40,""Profile 2 Best Score 18 Hole "":25,""Profile 1 Best Score Endless "":40,
+                ""Profile 2 Best Score Endless "":25,""Profile 0 Best Score 18 Hole Random Modifier"":30,""Profile 2 Achievement 1"":1},
+                ""floats"":{},""strings"":{""Profile 0 Name"":""Player"",""Profile 1 Name"":""Red"",""Profile 2 Name"":""Blue""}}");
+            var output = ExampleRun.Play("frames 2\n" + EndlessGameOver + "click Menu\nframes 2\nquit\n", prefs, "--social", "kartridge");
+            Assert.Equal(new[]
+            {
+                "initialised", "signed in",
+                "stat Best 18 Hole submitted 25", "stat Best Endless submitted 40", "stat Best 18 Hole Random Modifier submitted 30", "stat Holes in One submitted 1",
+                "stat Best Endless submitted 0", "shut down"
+            }, Lines(output, "Kartridge"));
+        }
+    }
+
     [Collection("in-process")]
     public class SocialRuleTests : IDisposable
     {
