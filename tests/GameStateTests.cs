@@ -209,7 +209,12 @@ namespace Tests
         [Fact]
         public void AStuckBallIsPutBackWhereItWasHitFrom()
         {
-            Load(0);
+            Load(0, () =>
+            {
+                ModeSettings.SeedType = 1;
+                ModeSettings.Seed = 12345;
+            });
+            Engine.Seconds(1);
             var ball = BallProperties.CurrentBall;
             var start = ball.transform.position;
             Input.mousePosition = new Vector3(640, 360);
