@@ -98,7 +98,7 @@ namespace Example
             // Again and Menu. Hole numbers, scores and totals are cloned from "Number" into "Table".
             var card = Ui("Card", scorecard.gameObject, 0.05f, 0.05f, 0.95f, 0.95f);
             card.AddComponent<Image>();
-            var title = Label("Title", card.gameObject, "Current scores", 0.1f, 0.87f, 0.9f, 0.97f);
+            var title = Label("Title", card, "Current scores", 0.1f, 0.87f, 0.9f, 0.97f);
             var modeText = Label("Mode", card, "", 0.1f, 0.8f, 0.9f, 0.87f);
             var seedText = Label("Seed", card, "", 0.1f, 0.73f, 0.9f, 0.8f);
             var table = Ui("Table", card, 0.02f, 0.36f, 0.98f, 0.72f);
