@@ -38,6 +38,7 @@ namespace Example
 
         public void Stop()
         {
+            Engine.Exit();
             PlayerPrefs.Save();
             Phones.Save(_options.PrefsFile);
         }
@@ -227,7 +228,7 @@ namespace Example
                 var button = go.GetComponent<Button>();
                 if (button != null && !button.IsInteractable()) o.AppendLine($"{PathOf(go.transform)} (not interactable)");
             }
-            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Main Scene" && BallProperties.CurrentBall)
+            if (BallProperties.CurrentBall)
             {
                 var p = BallProperties.CurrentBall.transform.position;
                 o.AppendLine($"ball: {p.x:F2}, {p.y:F2}");
