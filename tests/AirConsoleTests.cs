@@ -179,5 +179,22 @@ namespace Tests
             Assert.Equal(("Bob", ""), (Text(steps[0].Show, "Profile Name"), Text(steps[0].Show, "Invert X/Toggle/Box/Check")));
             Assert.Equal(("Ann", "✓"), (Text(steps[1].Show, "Profile Name"), Text(steps[1].Show, "Invert X/Toggle/Box/Check")));
         }
+
+        [Fact]
+        public void AnAdAfterALongRoundMutesTheSoundAndRestoresTheSetVolume()
+        {
+            // The editor's Delete key holes the ball; a finished 9 hole round earns an ad on Again.
+            var output = ExampleRun.Play("phone join 1 Ann\nwait 1\nclick Settings\nclick Volume/Left\nclick Volume/Left\nclick Back\nclick Single Player\nclick Mode/Right\nclick Play\nwait 2\n"
+                + string.Concat(Enumerable.Repeat("key Delete\nwait 3\n", 9)) + "show\n" + Press(1, "Again") + "show\nwait 3\nshow\n", null, "--social", "airconsole", "--platform", "WindowsEditor");
+            var steps = Steps(output);
+            Has(steps[0].Show, "Card/Title = \"Round finished!\"");
+            Assert.EndsWith("volume: 0.8", steps[0].Show);
+            Assert.Equal("endgame", Last(steps[0].Sent, 1));
+            Has(steps[1].Sent, "AirConsole: ad shown");
+            Assert.EndsWith("volume: 0", steps[1].Show);
+            Has(steps[2].Sent, "AirConsole: ad finished");
+            Assert.EndsWith("volume: 0.8", steps[2].Show);
+            Assert.Equal(1, Regex.Matches(output, "ad shown").Count);
+        }
     }
 }
