@@ -62,7 +62,7 @@ namespace Tests
         /// <summary>Aims, shoots and waits for the ball to rest.</summary>
         private static string Shot(int phone, float x, float y) => Aim(phone, x, y) + Press(phone, "Shoot") + "wait 3\n";
 
-        /// <summary>A single-player round of the mode on seed 4, set up on the screen's menu.</summary>
+        /// <summary>Ann's phone joins and an 18 hole round on seed 4 is set up on the screen's menu.</summary>
         private const string Round = "phone join 1 Ann\nwait 1\nclick Single Player\nclick Seed Type/Right\ntype Seed 4\nclick Play\nwait 2\n";
 
         [Fact]
@@ -115,7 +115,7 @@ namespace Tests
         {
             var steps = Play(Round + "show\n" + Aim(1, 0.3f, 0.5f) + "show\n" + Press(1, "Shoot") + "wait 3\nshow\n"
                 + Press(1, "Zoom") + "wait 1\nshow\n" + Press(1, "Zoom") + "wait 1\n"
-                + Press(1, "Scorecard") + "show\n" + Press(1, "Close") + Press(1, "Quit") + "show\n" + Press(1, "Back") + "show\n"
+                + Press(1, "Scorecard") + "show\n" + Press(1, "Close") + "show\n" + Press(1, "Quit") + "show\n" + Press(1, "Back") + "show\n"
                 + string.Concat(Enumerable.Repeat(Shot(1, 0.1f, 0.1f), 4)) + "show\n"
                 + Press(1, "Again") + "wait 2\nshow\n" + Press(1, "Quit") + Press(1, "Menu") + "frames 2\nshow\n");
             Assert.Equal("playingHole: 1<br>Shot: 1<br>Shots Until Loss: 5<br>Score: +/-0", Last(steps[0].Sent, 1));
@@ -127,19 +127,20 @@ namespace Tests
             Has(steps[3].Show, "camera size: 1.81");
             Has(steps[4].Show, "Scorecard/Card/Title = \"Current scores\"", "camera size: 6.05");
             Assert.Equal("scorecard", Last(steps[4].Sent, 1));
-            // Close, then Quit opens the pause menu, worked from the phone's menu view; Back closes it.
-            Has(steps[5].Show, "selected: Canvas/Pause Menu/Resume\n");
             Lacks(steps[5].Show, "Card/Title");
-            Assert.Equal("menu", Last(steps[5].Sent, 1));
-            Lacks(steps[6].Show, "Pause Menu/Title");
-            Assert.StartsWith("playing", Last(steps[6].Sent, 1));
+            Assert.StartsWith("playing", Last(steps[5].Sent, 1));
+            // Quit opens the pause menu, worked from the phone's menu view; Back closes it.
+            Has(steps[6].Show, "selected: Canvas/Pause Menu/Resume\n", "Pause Menu/Title");
+            Assert.Equal("menu", Last(steps[6].Sent, 1));
+            Lacks(steps[7].Show, "Pause Menu/Title");
+            Assert.StartsWith("playing", Last(steps[7].Sent, 1));
             // Three over par: the end card, with Again and Menu on the phone.
-            Has(steps[7].Show, "Scorecard/Card/Title = \"Game over!\"");
-            Assert.Equal("endgame", Last(steps[7].Sent, 1));
-            Has(steps[8].Show, "scene: Main Scene", "ball: -9.42, -0.30");
-            Assert.Equal("playingHole: 1<br>Shot: 1<br>Shots Until Loss: 5<br>Score: +/-0", Last(steps[8].Sent, 1));
-            Has(steps[9].Show, "scene: Menu", "selected: Canvas/Main Menu/Panel/Single Player\n");
-            Assert.Equal("menu", Last(steps[9].Sent, 1));
+            Has(steps[8].Show, "Scorecard/Card/Title = \"Game over!\"");
+            Assert.Equal("endgame", Last(steps[8].Sent, 1));
+            Has(steps[9].Show, "scene: Main Scene", "ball: -9.42, -0.30");
+            Assert.Equal("playingHole: 1<br>Shot: 1<br>Shots Until Loss: 5<br>Score: +/-0", Last(steps[9].Sent, 1));
+            Has(steps[10].Show, "scene: Menu", "selected: Canvas/Main Menu/Panel/Single Player\n");
+            Assert.Equal("menu", Last(steps[10].Sent, 1));
         }
 
         [Fact]
