@@ -195,7 +195,7 @@ namespace Tests
             Assert.EndsWith("volume: 0", steps[1].Show);
             Has(steps[2].Sent, "AirConsole: ad finished");
             Assert.EndsWith("volume: 0.8", steps[2].Show);
-            Assert.Equal(1, Regex.Matches(output, "ad shown").Count);
+            Assert.Single(Regex.Matches(output, "ad shown"));
         }
     }
 }

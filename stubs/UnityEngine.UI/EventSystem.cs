@@ -67,14 +67,14 @@ namespace UnityEngine.EventSystems
         private float _nextMoveTime;
 
         /// <summary>
-        /// The first enabled EventSystem; setting it moves that one to the front. Systems no longer
-        /// in the world (destroyed, or left behind by Engine.Reset) are dropped first.
+        /// The first enabled EventSystem; setting it moves that one to the front. Destroyed systems
+        /// are dropped first.
         /// </summary>
         public static EventSystem current
         {
             get
             {
-                Systems.RemoveAll(s => s == null || !Engine.Live.Contains(s.gameObject));
+                Systems.RemoveAll(s => s == null);
                 return Systems.Count > 0 ? Systems[0] : null;
             }
             set

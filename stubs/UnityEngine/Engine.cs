@@ -34,9 +34,6 @@ namespace UnityEngine
         /// <summary>Scene builders by name: Unity's scene files, registered by whoever plays Unity's part.</summary>
         public static readonly Dictionary<string, Action> SceneBuilders = new Dictionary<string, Action>();
 
-        /// <summary>Exceptions thrown by scripts; Unity logs them and goes on, and so does this loop.</summary>
-        public static readonly List<Exception> Errors = new List<Exception>();
-
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested;
 
@@ -46,23 +43,6 @@ namespace UnityEngine
             public string Method;
             public float At;
             public float Repeat;
-        }
-
-        /// <summary>Forgets every object and timer and restarts the clock: a new run of the player.</summary>
-        public static void Reset()
-        {
-            Live.Clear();
-            Behaviours.Clear();
-            Invokes.Clear();
-            Coroutines.Clear();
-            Doomed.Clear();
-            _pendingScene = null;
-            _building = 0;
-            ActiveScene = new Scene("", 0);
-            Errors.Clear();
-            QuitRequested = false;
-            Time.Reset();
-            Input.Reset();
         }
 
         /// <summary>Loads a scene at once (the first scene of a run); later loads go through SceneManager.</summary>
@@ -215,11 +195,8 @@ namespace UnityEngine
             return true;
         }
 
-        private static void Report(Exception e)
-        {
-            Errors.Add(e);
-            Console.Error.WriteLine($"Exception: {e}");
-        }
+        // Unity logs what a script throws and goes on, and so does this loop.
+        private static void Report(Exception e) => Console.Error.WriteLine($"Exception: {e}");
 
         internal static void ComponentAdded(Component c)
         {

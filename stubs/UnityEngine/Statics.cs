@@ -29,14 +29,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
 
-        internal static void Reset()
-        {
-            time = 0;
-            fixedTime = 0;
-            frameCount = 0;
-            _frameDelta = 0;
-        }
-
         internal static void BeginFrame()
         {
             _frameDelta = FrameLength;
@@ -71,16 +63,6 @@ namespace UnityEngine
         public static bool touchSupported { get; set; }
         public static int touchCount => 0;
         public static string[] JoystickNames = new string[0];
-
-        internal static void Reset()
-        {
-            Axes.Clear();
-            Held.Clear();
-            Down.Clear();
-            Up.Clear();
-            ReleaseAtFrameEnd.Clear();
-            mousePosition = Vector3.zero;
-        }
 
         /// <summary>Holds an axis at a value until it is set again.</summary>
         public static void SetAxis(string name, float value) => Axes[name] = value;
