@@ -13,7 +13,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction> _calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => _calls.Add(call);
-        public void RemoveListener(UnityAction call) => _calls.RemoveAll(c => c == call);
         public void RemoveAllListeners() => _calls.Clear();
 
         /// <summary>Calls the listeners in the order added; ones added during the call wait for the next.</summary>
@@ -28,8 +27,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction<T0>> _calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => _calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => _calls.RemoveAll(c => c == call);
-        public void RemoveAllListeners() => _calls.Clear();
 
         public void Invoke(T0 arg0)
         {

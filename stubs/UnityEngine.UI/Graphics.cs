@@ -72,7 +72,7 @@ namespace UnityEngine.UI
 
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize }
 
         public ScaleMode uiScaleMode { get; set; } = ScaleMode.ConstantPixelSize;
         public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);

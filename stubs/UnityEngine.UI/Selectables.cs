@@ -5,7 +5,7 @@
 // What an outside driver calls: a click is button.onClick.Invoke() after checking
 // button.IsActive() && button.IsInteractable(); typing is field.ActivateInputField(),
 // field.text = "...", field.DeactivateInputField() (which raises onEndEdit); selecting is
-// EventSystem.current.SetSelectedGameObject(go) or selectable.Select().
+// EventSystem.current.SetSelectedGameObject(go).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,12 +57,6 @@ namespace UnityEngine.UI
                 if (t.GetComponents<CanvasGroup>().Any(g => g.enabled && !g.interactable)) return false;
             }
             return true;
-        }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current == null || EventSystem.current.alreadySelecting) return;
-            EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
         public virtual Selectable FindSelectableOnLeft() => FindOn(_navigation.selectOnLeft, Navigation.Mode.Horizontal, Vector3.left);
@@ -159,7 +153,7 @@ namespace UnityEngine.UI
     {
         public enum ContentType
         {
-            Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom
+            Standard, IntegerNumber, DecimalNumber, Alphanumeric, Password, Pin
         }
 
         public class SubmitEvent : UnityEvent<string> { }
@@ -301,8 +295,6 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text { get; set; }
-            public OptionData() { }
-            public OptionData(string text) { this.text = text; }
         }
 
         public RectTransform template { get; set; }

@@ -17,9 +17,9 @@ namespace UnityEngine
         LowerLeft, LowerCenter, LowerRight
     }
 
-    public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
+    public enum HorizontalWrapMode { Wrap = 0 }
 
-    public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
+    public enum VerticalWrapMode { Truncate = 0 }
 
     public struct TextGenerationSettings
     {

@@ -43,17 +43,6 @@ namespace UnityEngine
 
         public AnimationClip clip { get; }
         public string name { get; set; }
-        public float length => clip.length;
-
-        public float speed
-        {
-            get => _speed;
-            set
-            {
-                Rebase();
-                _speed = value;
-            }
-        }
 
         public float time
         {

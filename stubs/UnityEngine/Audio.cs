@@ -3,7 +3,7 @@
 // clip's length, and the listener keeps the master volume.
 namespace UnityEngine
 {
-    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
+    public enum AudioDataLoadState { Unloaded, Loading, Loaded }
 
     public sealed class AudioClip : Object
     {
@@ -37,19 +37,12 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        private float _volume = 1;
         private bool _playing;
         private float _from;
         private float _startedAt;
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-
-        public float volume
-        {
-            get => _volume;
-            set => _volume = Mathf.Clamp01(value);
-        }
 
         /// <summary>True from Play until the clip's length has passed (for ever when looping) or Stop.</summary>
         public bool isPlaying

@@ -62,7 +62,6 @@ namespace UnityEngine
                 Time.BeginFixedStep();
                 foreach (var mb in Running()) Send(mb, "FixedUpdate", null);
                 PhysicsStep?.Invoke(Time.fixedDeltaTime);
-                Time.EndFixedStep();
             }
             RunStarts();
             foreach (var mb in Running()) Send(mb, "Update", null);
@@ -147,7 +146,6 @@ namespace UnityEngine
                 return;
             }
             c.Waiting = c.Routine.Current;
-            if (c.Waiting is WaitForSeconds w) c.ResumeAt = Time.time + w.Seconds;
             if (c.Waiting is IEnumerator nested) c.Waiting = StartCoroutine(c.Owner, nested);
         }
 
@@ -159,7 +157,6 @@ namespace UnityEngine
                 bool ready = c.Waiting switch
                 {
                     WaitForEndOfFrame _ => endOfFrame,
-                    WaitForSeconds _ => !endOfFrame && Time.time >= c.ResumeAt - 1e-6f,
                     Coroutine inner => !endOfFrame && inner.Done,
                     _ => !endOfFrame
                 };
@@ -403,16 +400,13 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         public string name { get; }
         public int handle { get; }
         public Scene(string name, int handle) { this.name = name; this.handle = handle; }
-        public bool IsValid() => name != null;
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public override bool Equals(object o) => o is Scene s && s.handle == handle;
         public override int GetHashCode() => handle;
     }
@@ -422,7 +416,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static Scene GetActiveScene() => Engine.ActiveScene;
         public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.RequestScene(sceneName);
         internal static void RaiseLoaded(Scene scene) => sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
     }
 }

@@ -14,18 +14,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
-
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Object
@@ -52,17 +40,12 @@ namespace UnityEngine
         public override int GetHashCode() => GetInstanceID();
         public override string ToString() => $"{name} ({GetType().Name})";
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
             (T)Engine.Clone(original, parent, worldPositionStays, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Engine.Clone(original, null, false, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Engine.Clone(original, parent, false, (position, rotation));
 
         public static void Destroy(Object obj, float t = 0) { if (obj) Engine.Destroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -72,7 +55,6 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
 
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
@@ -105,7 +87,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)Components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public Scene scene => _scene;
@@ -182,8 +163,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public bool CompareTag(string value) => tag == value;
-
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool found = false;
@@ -211,7 +190,6 @@ namespace UnityEngine
         }
 
         public static GameObject FindGameObjectWithTag(string tag) => Engine.Live.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Live.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 
@@ -222,18 +200,13 @@ namespace UnityEngine
         public GameObject gameObject => Owner;
         public Transform transform => Owner.transform;
         public override string name { get => Owner.name; set => Owner.name = value; }
-        public string tag { get => Owner.tag; set => Owner.tag = value; }
 
         public T GetComponent<T>() => Owner.GetComponent<T>();
-        public Component GetComponent(Type type) => Owner.GetComponent(type);
         public T[] GetComponents<T>() => Owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => Owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => Owner.GetComponentInParent<T>(includeInactive);
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => Owner.GetComponentsInParent<T>(includeInactive);
-        public bool CompareTag(string value) => Owner.CompareTag(value);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            Owner.SendMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -260,17 +233,10 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Engine.Invokes.RemoveAll(i => i.Owner == this);
         public void CancelInvoke(string methodName) => Engine.Invokes.RemoveAll(i => i.Owner == this && i.Method == methodName);
-        public bool IsInvoking() => Engine.Invokes.Any(i => i.Owner == this);
         public bool IsInvoking(string methodName) => Engine.Invokes.Any(i => i.Owner == this && i.Method == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in Engine.Coroutines.Where(c => c.Routine == routine)) c.Done = true; }
-        public void StopAllCoroutines() { foreach (var c in Engine.Coroutines.Where(c => c.Owner == this)) c.Done = true; }
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Coroutine
@@ -278,7 +244,6 @@ namespace UnityEngine
         internal MonoBehaviour Owner;
         internal IEnumerator Routine;
         internal object Waiting;
-        internal float ResumeAt;
         internal bool Done;
         internal Coroutine() { }
     }
@@ -286,12 +251,6 @@ namespace UnityEngine
     public class YieldInstruction { }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float Seconds;
-        public WaitForSeconds(float seconds) { Seconds = seconds; }
-    }
 
     public class Transform : Component, IEnumerable
     {
@@ -314,7 +273,6 @@ namespace UnityEngine
 
         public Transform parent { get => _parent; set => SetParent(value, true); }
         public Transform root => _parent == null ? this : _parent.root;
-        public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
         public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
         internal List<Transform> Children => _children;
@@ -346,18 +304,6 @@ namespace UnityEngine
 
         protected virtual void OnParentChanged() { }
 
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null) return;
-            _parent._children.Remove(this);
-            _parent._children.Insert(Math.Clamp(index, 0, _parent._children.Count), this);
-        }
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
         public Transform Find(string path)
         {
             Transform t = this;
@@ -378,7 +324,6 @@ namespace UnityEngine
         public virtual Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
         public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
         public Vector3 localScale { get => _localScale; set => _localScale = value; }
-        public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -396,8 +341,6 @@ namespace UnityEngine
 
         public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
         public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
@@ -411,13 +354,5 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) => position += rotation * translation;
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-        public void Rotate(Vector3 euler) => _localRotation = _localRotation * Quaternion.Euler(euler);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
     }
 }

@@ -2,8 +2,8 @@
 // Collision2D, ContactPoint2D, ContactFilter2D, RigidbodyType2D, RigidbodyConstraints2D,
 // ForceMode2D, Physics2D). A plain model: every active, enabled collider is the axis-aligned box
 // around its world shape (a rotated box or a polygon counts as its bounding box). Dynamic bodies
-// take gravity and forces, move one axis at a time (y, then x), are pushed out of static and
-// kinematic colliders, bounce off them and lose speed to friction, and fall asleep after resting.
+// take gravity and forces, move one axis at a time (y, then x), are pushed out of static
+// colliders, bounce off them and lose speed to friction, and fall asleep after resting.
 // Touching and overlap queries answer from the last step; a new contact sends OnCollisionEnter2D.
 using System;
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
+    public enum RigidbodyType2D { Dynamic = 0, Static = 2 }
 
     [Flags]
     public enum RigidbodyConstraints2D
@@ -19,7 +19,6 @@ namespace UnityEngine
         None = 0,
         FreezePositionX = 1,
         FreezePositionY = 2,
-        FreezePosition = 3,
         FreezeRotation = 4,
         FreezeAll = 7
     }
@@ -47,12 +46,8 @@ namespace UnityEngine
         public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody { get; internal set; }
         public Rigidbody2D otherRigidbody { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
         public Vector2 relativeVelocity { get; internal set; }
         public ContactPoint2D[] contacts => (ContactPoint2D[])Contacts.Clone();
-        public int contactCount => Contacts.Length;
-        public ContactPoint2D GetContact(int index) => Contacts[index];
     }
 
     public class Rigidbody2D : Component
@@ -83,12 +78,6 @@ namespace UnityEngine
             set { _bodyType = value; WakeUp(); }
         }
 
-        public bool isKinematic
-        {
-            get => _bodyType == RigidbodyType2D.Kinematic;
-            set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic;
-        }
-
         public float mass
         {
             get => _mass;
@@ -116,18 +105,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 position
-        {
-            get => transform.position;
-            set => transform.position = new Vector3(value.x, value.y, transform.position.z);
-        }
-
-        public float rotation
-        {
-            get => transform.eulerAngles.z;
-            set => transform.rotation = Quaternion.Euler(0, 0, value);
-        }
-
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             if (_bodyType != RigidbodyType2D.Dynamic) return;
@@ -151,9 +128,6 @@ namespace UnityEngine
         }
 
         public bool IsSleeping() => _sleeping;
-        public bool IsAwake() => !_sleeping;
-
-        public bool IsTouching(Collider2D collider) => Physics2D.Attached(this).Any(c => Physics2D.Touching(c, collider));
 
         public bool IsTouchingLayers(int layerMask = Physics2D.AllLayers) =>
             Physics2D.Attached(this).Any(c => c.IsTouchingLayers(layerMask));
@@ -278,8 +252,6 @@ namespace UnityEngine
         /// <summary>Outline in local space, before the transform.</summary>
         internal virtual IEnumerable<Vector2> LocalOutline() => new[] { offset };
 
-        public bool IsTouching(Collider2D collider) => Physics2D.Touching(this, collider);
-
         public bool IsTouchingLayers(int layerMask = Physics2D.AllLayers) =>
             Physics2D.Partners(this).Any(c => Physics2D.InMask(c, layerMask));
 
@@ -320,13 +292,6 @@ namespace UnityEngine
         {
             new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f)
         };
-
-        /// <summary>Corners in local space (a unit square until set); the plain model uses their bounding box.</summary>
-        public Vector2[] points
-        {
-            get => (Vector2[])_points.Clone();
-            set => _points = (Vector2[])value.Clone();
-        }
 
         internal override IEnumerable<Vector2> LocalOutline() => _points.Select(p => p + offset);
     }
@@ -442,8 +407,6 @@ namespace UnityEngine
             Live(c) && _touching.TryGetValue(c, out var list) ? list.Where(Live) : Enumerable.Empty<Collider2D>();
 
         internal static bool LostContact(Collider2D c) => _touching.TryGetValue(c, out var list) && !list.All(Live);
-
-        internal static bool Touching(Collider2D a, Collider2D b) => !(b is null) && Partners(a).Any(p => ReferenceEquals(p, b));
 
         internal static bool InMask(Collider2D c, int layerMask) => (layerMask & (1 << c.gameObject.layer)) != 0;
 

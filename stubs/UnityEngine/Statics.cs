@@ -15,18 +15,13 @@ namespace UnityEngine
         /// <summary>Length of one frame; the loop advances the clock by it.</summary>
         public static float FrameLength = 1f / 60f;
         private static float _frameDelta;
-        private static bool _inFixedStep;
 
         public static float time { get; private set; }
         public static float fixedTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float deltaTime => _inFixedStep ? fixedDeltaTime : _frameDelta;
         public static float smoothDeltaTime => _frameDelta;
-        public static float unscaledDeltaTime => _frameDelta;
         public static float unscaledTime => time;
         public static float realtimeSinceStartup => time;
-        public static float timeSinceLevelLoad => time;
-        public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame()
@@ -36,8 +31,7 @@ namespace UnityEngine
             frameCount++;
         }
 
-        internal static void BeginFixedStep() { _inFixedStep = true; fixedTime += fixedDeltaTime; }
-        internal static void EndFixedStep() => _inFixedStep = false;
+        internal static void BeginFixedStep() { fixedTime += fixedDeltaTime; }
     }
 
     public enum KeyCode
@@ -94,18 +88,13 @@ namespace UnityEngine
         }
 
         public static float GetAxis(string axisName) => Axes.TryGetValue(axisName, out var v) ? v : 0;
-        public static float GetAxisRaw(string axisName) => Math.Sign(GetAxis(axisName));
-        public static bool GetButton(string buttonName) => Held.Contains(buttonName);
         public static bool GetButtonDown(string buttonName) => Down.Contains(buttonName);
         public static bool GetButtonUp(string buttonName) => Up.Contains(buttonName);
-        public static bool GetKey(KeyCode key) => Held.Contains(key.ToString());
         public static bool GetKeyDown(KeyCode key) => Down.Contains(key.ToString());
-        public static bool GetKeyUp(KeyCode key) => Up.Contains(key.ToString());
         public static bool GetMouseButton(int button) => Held.Contains("mouse " + button);
         public static bool GetMouseButtonDown(int button) => Down.Contains("mouse " + button);
         public static bool GetMouseButtonUp(int button) => Up.Contains("mouse " + button);
         public static bool anyKeyDown => Down.Count > 0;
-        public static bool anyKey => Held.Count > 0;
         public static string[] GetJoystickNames() => JoystickNames;
     }
 
@@ -122,7 +111,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
         public static bool fullScreen { get; set; } = true;
-        public static float dpi => 96;
         public static Rect safeArea => new Rect(0, 0, width, height);
 
         public static Resolution[] resolutions { get; set; } =
@@ -132,8 +120,6 @@ namespace UnityEngine
             new Resolution { width = 1600, height = 900, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 }
         };
-
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 
         public static void SetResolution(int w, int h, bool fullscreen)
         {
@@ -155,8 +141,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
         public static bool isConsolePlatform => platform == RuntimePlatform.PS4 || platform == RuntimePlatform.XboxOne || platform == RuntimePlatform.Switch;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
-        public static int targetFrameRate { get; set; } = -1;
 
         public static void OpenURL(string url) => Console.WriteLine($"OpenURL: {url}");
 
@@ -225,8 +209,6 @@ namespace UnityEngine
             set => _state = value == 0 ? 0x9E3779B9u : (uint)value;
         }
 
-        public static void InitState(int value) => seed = value;
-
         private static uint Next()
         {
             uint x = _state;
@@ -254,9 +236,7 @@ namespace UnityEngine
         public static TextWriter Output = Console.Error;
 
         public static void Log(object message) => Output?.WriteLine($"[log] {message}");
-        public static void LogWarning(object message) => Output?.WriteLine($"[warning] {message}");
         public static void LogError(object message) => Output?.WriteLine($"[error] {message}");
-        public static void LogException(Exception e) => Output?.WriteLine($"[exception] {e}");
     }
 }
 
