@@ -201,15 +201,20 @@ namespace Example
                 _out.WriteLine($"not interactable: {name}");
                 return;
             }
+            // Selecting focuses the field; ending the edit unfocuses it and raises onEndEdit, as on the host.
             EventSystem.current?.SetSelectedGameObject(go);
+            field.ActivateInputField();
             field.text = text;
-            field.onEndEdit.Invoke(field.text);
+            field.DeactivateInputField();
             Engine.Frame();
         }
 
         /// <summary>A pop-up rests out of view until its "AwardPopUp" clip plays it in (and out again).</summary>
         private static bool OutOfView(GameObject go) =>
             go.GetComponentsInParent<Animation>().Any(a => a["AwardPopUp"] != null && !a.IsPlaying("AwardPopUp"));
+
+        /// <summary>A colour as RRGGBBAA.</summary>
+        private static string Colour(Color c) => ColorUtility.ToHtmlStringRGB(c) + ((int)Math.Round(Mathf.Clamp01(c.a) * 255)).ToString("X2");
 
         private void Show()
         {
@@ -224,7 +229,7 @@ namespace Example
                 var field = go.GetComponent<InputField>();
                 if (field != null) o.AppendLine($"{PathOf(go.transform)} = \"{field.text}\" (input)");
                 var text = go.GetComponent<Text>();
-                if (text != null && text.enabled && go.GetComponentInParent<InputField>() == null && !OutOfView(go)) o.AppendLine($"{PathOf(go.transform)} = \"{text.text}\" (size {text.fontSize})");
+                if (text != null && text.enabled && go.GetComponentInParent<InputField>() == null && !OutOfView(go)) o.AppendLine($"{PathOf(go.transform)} = \"{text.text}\" (size {text.fontSize}, colour {Colour(text.color)})");
                 var button = go.GetComponent<Button>();
                 if (button != null && !button.IsInteractable()) o.AppendLine($"{PathOf(go.transform)} (not interactable)");
             }
@@ -232,6 +237,7 @@ namespace Example
             {
                 var p = BallProperties.CurrentBall.transform.position;
                 o.AppendLine($"ball: {p.x:F2}, {p.y:F2}");
+                o.AppendLine($"ball in play: {BallProperties.CurrentBall.name}, alpha {BallProperties.CurrentBall.GetComponent<SpriteRenderer>().color.a:0.##}");
                 o.AppendLine($"hole: {BallProperties.HoleBounds.center.x:F2}, {BallProperties.HoleBounds.center.y:F2}");
                 o.AppendLine($"camera size: {CameraSet.Camera.orthographicSize:F2}");
             }

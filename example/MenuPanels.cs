@@ -252,8 +252,7 @@ namespace Example
                 var handicap = Field("Handicap" + (i + 1), seat, "0", .6f, .72f, 1, .8f);
                 handicap.onEndEdit.AddListener(_ => _multi.UpdatePlayers());
                 var guest = Ui("Guest", seat, 0, 0, 1, .7f);
-                // Saved guest names show from the start; UpdatePlayers keeps them in step after.
-                var name = Field("Name" + (i + 1), guest, MultiplayerModeSettings.PlayerNames[i], 0, .85f, 1, 1);
+                var name = Field("Name" + (i + 1), guest, "", 0, .85f, 1, 1);
                 name.onEndEdit.AddListener(_ => _multi.UpdatePlayers());
                 invertXs.Add(CheckRow("Invert X", guest, "Invert X", false, check => () => _multi.ChangeInvert(check), 0, .7f, 1, .82f));
                 invertYs.Add(CheckRow("Invert Y", guest, "Invert Y", false, check => () => _multi.ChangeInvert(check), 0, .55f, 1, .67f));

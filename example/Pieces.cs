@@ -30,9 +30,9 @@ namespace Example
         /// 21.5-unit course.</summary>
         public const float BallMass = 0.6f;
 
-        /// <summary>Cup width in world units: the ball fits up to scale 1.375 (0.6875 wide) and no longer
-        /// at 1.5 (0.75), the largest it grows in play.</summary>
-        public const float CupWidth = 0.72f;
+        /// <summary>Cup width in world units: the ball fits up to scale 1.5 (0.75 wide), the last size
+        /// before the loss, and no longer at the loss size 1.625 (0.8125).</summary>
+        public const float CupWidth = 0.78f;
 
         /// <summary>Cup depth as a share of the hole piece's height (1 to about 5 units).</summary>
         public const float CupDepth = 0.4f;

@@ -36,6 +36,8 @@ namespace Example
                 return 2;
             }
             Application.platform = platform;
+            // Phones report touch; the mouse commands stand in for a finger there.
+            Input.touchSupported = platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
             using var reader = script == null ? Console.In : new StreamReader(script);
             var game = new Game(options, Console.Out);
             game.Start();

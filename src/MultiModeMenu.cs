@@ -131,12 +131,13 @@ public class MultiModeMenu : MonoBehaviour {
         for (int i = 0; i < 4; i++) {
             _playerNames[i].SetActive(i < MultiplayerModeSettings.PlayerCount + 2);
             if (i < MultiplayerModeSettings.PlayerCount + 2) {
-                // A null profile is a guest, whose handicap comes from the saved settings; a
+                // A null profile is a guest, whose name and handicap come from the saved settings; a
                 // signed-in player shows the profile's own handicap instead.
                 if (ProfileSystem.MultiPlayerProfiles[i] == null) {
                     _playerProfileTexts[i].text = "Guest";
                     _playerGuest[i].SetActive(true);
                     _playerProfile[i].SetActive(false);
+                    _playerNameTexts[i].text = MultiplayerModeSettings.PlayerNames[i];
                     _playerHandicapTexts[i].text = MultiplayerModeSettings.Handicap[i].ToString();
                 } else {
                     _playerProfileTexts[i].text = ProfileSystem.MultiPlayerProfiles[i].Name;

@@ -13,7 +13,7 @@ public class ProfileSelectMenu : MonoBehaviour
     #region Fields
     
     /// <summary>
-    /// Static, so the page stays the same between openings and is not reset here.
+    /// Static, so the page stays the same between openings while the list opened reaches it.
     /// </summary>
     private static int _currentPageNumber = 0;
     private int _accessPoint;
@@ -50,18 +50,18 @@ public class ProfileSelectMenu : MonoBehaviour
     
     public void ChangePage(int change)
     {
-        // The extra one counts the "Create New" slot. With 4 buttons and 7 profiles, (7+1)/4 = 2
-        // gives pages 0 to 2.
+        // The last page holds the slot at index Count, kept for "Create New". With 4 buttons and 7
+        // profiles, 7/4 = 1 gives pages 0 and 1.
         var validProfiles = ProfileSystem.Profiles.Where(p => !p.Deleted).ToList();
         _currentPageNumber += change;
-        if (_currentPageNumber > (validProfiles.Count + 1) / _profileButtons.Length)
+        if (_currentPageNumber > validProfiles.Count / _profileButtons.Length)
         {
             _currentPageNumber = 0;
         }
 
         if (_currentPageNumber < 0)
         {
-            _currentPageNumber = (validProfiles.Count + 1) / _profileButtons.Length;
+            _currentPageNumber = validProfiles.Count / _profileButtons.Length;
         }
         
         _pageNumber.text = "Page " + (_currentPageNumber + 1);
@@ -85,6 +85,13 @@ public class ProfileSelectMenu : MonoBehaviour
                     validProfiles.Remove(profile);
                 }
             }
+        }
+
+        // A shorter list, such as a seat's, may end before the page left open; it opens on the first.
+        if (_currentPageNumber > validProfiles.Count / _profileButtons.Length)
+        {
+            _currentPageNumber = 0;
+            _pageNumber.text = "Page 1";
         }
 
         foreach (GameObject page in _pageObjects)

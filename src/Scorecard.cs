@@ -159,6 +159,8 @@ public class Scorecard : MonoBehaviour
 
         _gameEndScreen.SetActive(true);
         EventSystem.current.SetSelectedGameObject(_endSelected);
+        // The score lines were set after Solo fitted the card, so they are fitted again.
+        BestFitText();
     }
 
     /// <summary>
@@ -186,6 +188,8 @@ public class Scorecard : MonoBehaviour
 
         _gameEndScreen.SetActive(true);
         EventSystem.current.SetSelectedGameObject(_endSelected);
+        // The score lines were set after Solo fitted the card, so they are fitted again.
+        BestFitText();
     }
 
     /// <summary>

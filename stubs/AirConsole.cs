@@ -44,8 +44,8 @@ namespace NDream.AirConsole
         /// <summary>How long an ad plays, in seconds of game time.</summary>
         public float AdSeconds = 3f;
 
-        /// <summary>How many ads were shown.</summary>
-        public int AdsShown { get; private set; }
+        /// <summary>Frames from ShowAd to the ad's start, which reaches the screen later as a message.</summary>
+        public int AdStartFrames = 3;
 
         /// <summary>The device ids counted as active players by the last SetActivePlayers.</summary>
         public List<int> ActivePlayerDeviceIds { get; private set; } = new List<int>();
@@ -62,6 +62,7 @@ namespace NDream.AirConsole
         private readonly List<List<string>> _pendingRequests = new List<List<string>>();
         private bool _ready;
         private bool _adPlaying;
+        private int _adStartFrame = -1;
         private float _adEnd;
 
         private void Awake()
@@ -78,10 +79,18 @@ namespace NDream.AirConsole
 
         private void Update()
         {
-            // An ad ends AdSeconds after it starts; the answers to persistent data requests
-            // arrive a frame after the call. Each answer is taken off the queue before it is
-            // raised, so one whose handler throws is not raised again.
-            if (_adPlaying && Time.time >= _adEnd)
+            // An ad starts AdStartFrames after ShowAd and ends AdSeconds after it starts; the
+            // answers to persistent data requests arrive a frame after the call. Each answer is
+            // taken off the queue before it is raised, so one whose handler throws is not raised again.
+            if (_adPlaying && _adStartFrame >= 0 && Time.frameCount >= _adStartFrame)
+            {
+                _adStartFrame = -1;
+                _adEnd = Time.time + AdSeconds;
+                Console.WriteLine("AirConsole: ad shown");
+                if (onAdShow != null)
+                    onAdShow();
+            }
+            else if (_adPlaying && _adStartFrame < 0 && Time.time >= _adEnd)
             {
                 _adPlaying = false;
                 Console.WriteLine("AirConsole: ad finished");
@@ -161,17 +170,13 @@ namespace NDream.AirConsole
             _pendingRequests.Add(new List<string>(uids));
         }
 
-        /// <summary>Plays an ad: onAdShow now, onAdComplete once it has played AdSeconds. A call while one plays is ignored.</summary>
+        /// <summary>Plays an ad: onAdShow AdStartFrames later, onAdComplete once it has played AdSeconds. A call while one is due or plays is ignored.</summary>
         public void ShowAd()
         {
             if (_adPlaying)
                 return;
             _adPlaying = true;
-            _adEnd = Time.time + AdSeconds;
-            AdsShown++;
-            Console.WriteLine("AirConsole: ad shown");
-            if (onAdShow != null)
-                onAdShow();
+            _adStartFrame = Time.frameCount + AdStartFrames;
         }
 
         /// <summary>Outside call: a phone connects. The UID is the phone's user; by default it follows the nickname, so the same player keeps their data. False if the id is taken or not a controller id (1 and up).</summary>

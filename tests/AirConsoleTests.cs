@@ -184,18 +184,25 @@ namespace Tests
         [Fact]
         public void AnAdAfterALongRoundMutesTheSoundAndRestoresTheSetVolume()
         {
-            // The editor's Delete key holes the ball; a finished 9 hole round earns an ad on Again.
+            // The editor's Delete key holes the ball; a finished 9 hole round earns an ad on Again and on Menu.
+            var round = string.Concat(Enumerable.Repeat("key Delete\nwait 3\n", 9)) + "show\n";
+            var ad = "frames 5\nshow\nwait 3\nshow\n";
             var output = ExampleRun.Play("phone join 1 Ann\nwait 1\nclick Settings\nclick Volume/Left\nclick Volume/Left\nclick Back\nclick Single Player\nclick Mode/Right\nclick Play\nwait 2\n"
-                + string.Concat(Enumerable.Repeat("key Delete\nwait 3\n", 9)) + "show\n" + Press(1, "Again") + "show\nwait 3\nshow\n", null, "--social", "airconsole", "--platform", "WindowsEditor");
+                + round + Press(1, "Again") + ad + round + Press(1, "Menu") + ad, null, "--social", "airconsole", "--platform", "WindowsEditor");
             var steps = Steps(output);
-            Has(steps[0].Show, "Card/Title = \"Round finished!\"");
-            Assert.EndsWith("volume: 0.8", steps[0].Show);
-            Assert.Equal("endgame", Last(steps[0].Sent, 1));
-            Has(steps[1].Sent, "AirConsole: ad shown");
-            Assert.EndsWith("volume: 0", steps[1].Show);
-            Has(steps[2].Sent, "AirConsole: ad finished");
-            Assert.EndsWith("volume: 0.8", steps[2].Show);
-            Assert.Single(Regex.Matches(output, "ad shown"));
+            // The ad starts once the new scene has set its volume: Main Scene after Again, Menu after Menu.
+            foreach (var (at, scene) in new[] { (0, "Main Scene"), (3, "Menu") })
+            {
+                Has(steps[at].Show, "Card/Title = \"Round finished!\"");
+                Assert.EndsWith("volume: 0.8", steps[at].Show);
+                Assert.Equal("endgame", Last(steps[at].Sent, 1));
+                Has(steps[at + 1].Sent, "AirConsole: ad shown");
+                Assert.StartsWith("scene: " + scene, steps[at + 1].Show);
+                Assert.EndsWith("volume: 0", steps[at + 1].Show);
+                Has(steps[at + 2].Sent, "AirConsole: ad finished");
+                Assert.EndsWith("volume: 0.8", steps[at + 2].Show);
+            }
+            Assert.Equal(2, Regex.Matches(output, "ad shown").Count);
         }
     }
 }

@@ -188,8 +188,10 @@ show
             Assert.Equal(3, Saved(prefs, "ints", "Player 4 Handicap").GetInt32());
             Assert.Equal(1, Saved(prefs, "ints", "Player 4 Invert Y").GetInt32());
             Assert.Equal(2, Saved(prefs, "ints", "Profile 1 Handicap").GetInt32());
-            var again = Shows(ExampleRun.Play("frames 2\nclick Multiplayer\nclick Players/Left\nshow\n", prefs));
+            // The saved guest name comes back; a name left blank gets the seat's colour once the edit ends.
+            var again = Shows(ExampleRun.Play("frames 2\nclick Multiplayer\nclick Players/Left\nshow\ntype Name4\nshow\n", prefs));
             Has(again[0], "Seat 4/Guest/Name4 = \"Zoe\" (input)", "Seat 1/Handicap1 = \"2\" (input)");
+            Has(again[1], "Seat 4/Guest/Name4 = \"Guest Green\" (input)");
         }
 
         [Fact]
@@ -269,6 +271,42 @@ quit
             Assert.Equal(2, Saved(prefs, "ints", "Single Selected").GetInt32());
             Assert.Equal(0, Saved(prefs, "ints", "Multi Selected 0").GetInt32());
             Assert.Equal(-1, Saved(prefs, "ints", "Multi Selected 1").GetInt32());
+        }
+
+        [Fact]
+        public void ProfileListsOpenOnAPageThatHoldsTheirEntriesAndEndAtTheCreateNewSlot()
+        {
+            var shows = Shows(ExampleRun.Play(@"frames 2
+click Profiles
+click Slot 6
+click Save
+click Page/Right
+click Back
+click Multiplayer
+click Seat 1/Profile
+show
+click Back
+click Back
+click Profiles
+click Page/Right
+click Slot 1
+click Save
+click Slot 2
+click Save
+click Slot 3
+click Save
+click Slot 4
+click Save
+click Slot 5
+click Save
+click Page/Left
+click Page/Left
+show
+"));
+            // Left on page 2 by the six profiles' list, a seat's shorter list opens on page 1.
+            Assert.Equal(new[] { "Player", "Red", "Profile 6", "Create New" }, new[] { 1, 2, 3, 4 }.Select(i => Text(shows[0], $"Slot {i}/Text")));
+            // Eleven profiles and Create New fill two pages; left from the first is the second.
+            Has(shows[1], "Page/Value = \"Page 2\"", "Slot 5/Text = \"Profile 11\"", "Slot 6/Text = \"Create New\"");
         }
 
         [Fact]
@@ -377,10 +415,14 @@ quit
         public void J18_TextIsRefittedWhenTheScreenChangesSize()
         {
             var shows = Shows(ExampleRun.Play("frames 2\nshow\nresize 1024 768\nshow\nresize 1280 720\nshow\n"));
-            var size = new Regex("Single Player/Text = \"Single Player\" \\(size (\\d+)\\)");
+            var size = new Regex("Single Player/Text = \"Single Player\" \\(size (\\d+),");
             var sizes = shows.Select(s => int.Parse(size.Match(s).Groups[1].Value)).ToList();
             Assert.True(sizes[1] < sizes[0]);
             Assert.Equal(sizes[0], sizes[2]);
+            // The HUD turns dark on seed 2's light first hole and light again on its dark second.
+            var play = Shows(ExampleRun.Play("frames 2\nclick Single Player\nclick Seed Type/Right\ntype Seed 2\nclick Play\nwait 3\nshow\nkey Delete\nwait 3\nshow\n", null, "--platform", "WindowsEditor"));
+            Assert.Matches("HUD/Hole = \"Hole: 1\" \\(size \\d+, colour 000000FF\\)", play[0]);
+            Assert.Matches("HUD/Hole = \"Hole: 2\" \\(size \\d+, colour FFFFFFFF\\)", play[1]);
         }
 
         [Fact]

@@ -116,6 +116,39 @@ show
         }
 
         [Fact]
+        public void J10_TheLastStrokeBeforeTheLossCanStillDropIn()
+        {
+            // Seed 1234's first shot rests on the cup's rim; three strokes straight up grow the ball to
+            // its last size before the loss, and a putt to the left drops it in.
+            var shows = Shows(ExampleRun.Play(@"frames 2
+click Single Player
+click Seed Type/Right
+type Seed 1234
+click Play
+frames 2
+mouse down 640 360
+mouse up 400 200
+wait 6
+" + string.Concat(Enumerable.Repeat(Tiny, 3)) + @"show
+mouse down 640 360
+mouse up 710 360
+wait 4
+show
+"));
+            Has(shows[0], "HUD/Left = \"Shots Until Loss: 1\"");
+            Has(shows[1], "HUD/Hole = \"Hole: 2\"");
+        }
+
+        [Fact]
+        public void J10_EndlessGameOverFitsTheScoreItShows()
+        {
+            var shows = Shows(ExampleRun.Play("frames 2\nclick Single Player\nclick Mode/Right\nclick Mode/Right\nclick Play\nframes 2\n" + string.Concat(Enumerable.Repeat(Tiny, 5)) + "show\n"));
+            Has(shows[0], "Card/Title = \"Game over!\"", "Card/Seed = \"\"", "Card/Final Score = \"Final Score: 0\"");
+            // 300 is BestFit's ceiling, the size blank lines are fitted to.
+            Assert.True(int.Parse(Regex.Match(shows[0], "Final Score = .* \\(size (\\d+)").Groups[1].Value) < 300);
+        }
+
+        [Fact]
         public void J10_EachModifierChangesPlay()
         {
             const string again = "click Pause\nclick Main Menu\nframes 2\nclick Single Player\nclick Modifiers\nclick Default\n";
@@ -132,7 +165,7 @@ show
               + again + "click Sticky Ball/Toggle\nclick Back\nclick Play\nframes 2\n" + Shot(45, 0.4) + "show\n"
               + again + "click No Grow/Toggle\nclick Back\nclick Play\nframes 2\nshow\n" + Tiny + "show\n"
               + again + "click Inverted Ball Size/Toggle\nclick Back\nclick Play\nframes 2\n" + Tiny + "show\n"
-              + again + "click Shape/Right\nclick Shape/Right\nclick Hilly/Toggle\nclick Curves/Toggle\nclick Invisiball/Toggle\nclick Back\nclick Play\nframes 2\nclick Scorecard\nshow\nclick Close\n"
+              + again + "click Shape/Right\nclick Shape/Right\nclick Hilly/Toggle\nclick Curves/Toggle\nclick Invisiball/Toggle\nclick Back\nclick Play\nwait 1\nclick Scorecard\nshow\nclick Close\n"
               + again + "click Random/Toggle\nclick Back\nclick Play\nframes 2\nshow\n"));
             var start = shows[0];
             // Mars gravity carries the same shot much farther.
@@ -147,7 +180,8 @@ show
             Assert.Equal(Ball(shows[6]), Ball(shows[7]));
             Assert.True(Y(shows[8]) < Y(start));
             // Shape, course and Invisiball show in the mode; flat lands only make another course.
-            Has(shows[9], "Card/Mode = \"Square Ball, Flat Lands, Invisiball 18 Hole\"");
+            Has(shows[9], "Card/Mode = \"Square Ball, Flat Lands, Invisiball 18 Hole\"", "ball in play: Square Ball, alpha 0");
+            Has(start, "ball in play: Ball, alpha 1");
             Assert.NotEqual(Cup(start), Cup(shows[9]));
             // Random modifiers: the hole's draw shows at the bottom.
             Has(shows[10], "Modifier Pop Up/Text = \"Square Ball, Mars Gravity, Portal Walls, Sticky Ball\"");
@@ -454,6 +488,15 @@ show
             Has(shows[4], "Profile Row/Profile/Value = \"Blue\"", "Invert Y/Toggle/Box/Check = \"✓\"");
             var ints = Ints(prefs);
             Assert.Equal((9, 1, 1), (ints.GetProperty("Volume").GetInt32(), ints.GetProperty("Profile 0 InvertX").GetInt32(), ints.GetProperty("Player 2 Invert Y").GetInt32()));
+        }
+
+        [Fact]
+        public void J17_OnAPhoneTheHelpAndTheHintShowTouchControls()
+        {
+            var shows = Shows(ExampleRun.Play("frames 2\nclick Help\nshow\nclick Back\nclick Single Player\nclick Play\nframes 2\nshow\n", null, "--platform", "Android"));
+            Has(shows[0], "Controls/Touch/Line 1 = \"Drag and release to shoot.\"");
+            Lacks(shows[0], "Keyboard and Mouse/");
+            Has(shows[1], "Tutorial/Hint/Touch/Text = \"Drag away from the ball to aim, let go to shoot\"");
         }
 
         [Fact]
