@@ -1,7 +1,7 @@
 // Stand-in for the Game Jolt API for Unity (GameJolt.API): the API object with its user slot
 // (nobody signs in, so scores go in as a guest's), score tables and trophies, with only the
-// members the game scripts call. What it receives is
-// recorded in GameJoltAPI.Log and printed as one line; callbacks answer at once.
+// members the game scripts call. What it receives is recorded in GameJoltAPI.Log and printed as
+// one line; callbacks answer at once.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
