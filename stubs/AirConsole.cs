@@ -45,7 +45,7 @@ namespace NDream.AirConsole
         public float AdSeconds = 3f;
 
         /// <summary>Frames from ShowAd to the ad's start, which reaches the screen later as a message.</summary>
-        public int AdStartFrames = 3;
+        private const int AdStartFrames = 3;
 
         /// <summary>The device ids counted as active players by the last SetActivePlayers.</summary>
         public List<int> ActivePlayerDeviceIds { get; private set; } = new List<int>();
