@@ -408,9 +408,9 @@ public class BallProperties : MonoBehaviour
             {
                 // Runs while the ball is awake but ReadyForHit is true. If the rigidbody touches a
                 // layer but the overlap collider finds nothing except the ball and its children,
-                // the ball is stopped. With BallModifiers[0] any layer counts; otherwise the value
-                // 12 is passed as the layer mask.
-                if ((ModeSettings.BallModifiers[0] ? _ballRigidbody.IsTouchingLayers() : _ballRigidbody.IsTouchingLayers(12))) // If Ace of clubs isn't active
+                // the ball is stopped. With BallModifiers[0] any layer counts; otherwise only the
+                // Ground layer.
+                if ((ModeSettings.BallModifiers[0] ? _ballRigidbody.IsTouchingLayers() : _ballRigidbody.IsTouchingLayers(1 << LayerMask.NameToLayer("Ground")))) // If Ace of clubs isn't active
                 {
                     // At most five contacts are collected; unused slots stay null, and the count
                     // filters them out.
@@ -425,10 +425,10 @@ public class BallProperties : MonoBehaviour
 
             if (ModeSettings.CourseModifiers[3] && !IsInvoking("GreenFlash") && !IsInvoking("Portal")) // 5 of hearts check every frame if the ball hits the portal wall
             {
-                // Wraps when the collider crosses x = ±10.75 or touches the mask value 13. It is
+                // Wraps when the collider crosses x = ±10.75 or touches the PortalWall layer. It is
                 // skipped while GreenFlash is pending and during the 0.04-second Portal window, so
                 // one crossing wraps once.
-                if(_ballCollider.bounds.max.x >= 10.75f || _ballCollider.bounds.min.x <= -10.75f || _ballRigidbody.IsTouchingLayers(13))
+                if(_ballCollider.bounds.max.x >= 10.75f || _ballCollider.bounds.min.x <= -10.75f || _ballRigidbody.IsTouchingLayers(1 << LayerMask.NameToLayer("PortalWall")))
                 {
                     // Wakes a resting ball so that the wrap and the velocity flip act on a live
                     // body.
@@ -914,7 +914,7 @@ public class BallProperties : MonoBehaviour
         {
             _offScreenAimArrow.SetActive(true);
 
-            _offScreenAimArrow.transform.position = Vector2.zero; // Move the offscreen aim arrow to under the ball
+            _offScreenAimArrow.transform.localPosition = Vector2.zero; // Move the offscreen aim arrow to under the ball
             _offScreenAimArrow.transform.rotation = Quaternion.Euler(new Vector3(0, 0, dragAngle.z));
             _offScreenAimArrow.transform.localScale = new Vector3(dragAmount, 1f, 1f);
         }

@@ -160,24 +160,25 @@ public static class BestFitExtensions
                 foreach (var text in texts)
                 {
                     // For a Text inside a Dropdown, every option string becomes a candidate, so
-                    // the size fits whichever option is shown. The list is appended to in place,
-                    // so later Texts in this call are also measured against these options.
+                    // the size fits whichever option is shown. Each Text gets its own copy of the
+                    // list, so its options and its string reach neither later Texts nor the caller.
+                    var strings = newStrings?.ToList();
                     var dropdown = text.GetComponentInParent<Dropdown>();
                     if (dropdown)
                     {
-                        if (newStrings != null)
+                        if (strings != null)
                         {
-                            newStrings.AddRange(dropdown.options.Select(o => o.text).ToList());
+                            strings.AddRange(dropdown.options.Select(o => o.text).ToList());
                         }
                         else
                         {
-                            newStrings = dropdown.options.Select(o => o.text).ToList();
+                            strings = dropdown.options.Select(o => o.text).ToList();
                         }
                     }
 
                     // A size of 0 means nothing was measured, and such Texts leave the shared
                     // minimum unchanged.
-                    var size = GetBestFitSize(text, newStrings);
+                    var size = GetBestFitSize(text, strings);
                     if (size == 0)
                     {
                         continue;
@@ -196,8 +197,12 @@ public static class BestFitExtensions
                 var allTexts = gameObject.GetComponentsInChildren<Text>(includeInactive);
                 foreach (var text in allTexts)
                 {
-                    // Every Text gets the shared size, including Texts that returned 0.
-                    text.fontSize = counter;
+                    // Every Text gets the shared size, including Texts that returned 0; when no
+                    // Text gave a size, each keeps its own.
+                    if (counter != 0)
+                    {
+                        text.fontSize = counter;
+                    }
                     // ReSharper disable once CoVariantArrayConversion
                     var components = text.GetComponentsInParent<BestFit>(true);
                     // components[0] is the nearest BestFit. If its minimum is above the shared
@@ -253,12 +258,14 @@ public static class BestFitExtensions
         if (!newStrings.Contains(t))
         {
             // A list passed in is appended to in place, so the caller's list gains the current
-            // text; the Contains check stops it being added twice.
+            // text; the Contains check stops it being added twice. BestFit passes each Text its
+            // own copy.
             newStrings.Add(t);
         }
 
-        // Without a BestFit ancestor, the bounds default to 1 and 300.
-        var best = text.GetComponentInParent<BestFit>();
+        // Without a BestFit ancestor, the bounds default to 1 and 300. Inactive ancestors count,
+        // as the Texts themselves may be inactive.
+        var best = text.GetComponentInParent<BestFit>(true);
 
         foreach (var vT in newStrings)
         {
@@ -273,6 +280,13 @@ public static class BestFitExtensions
             text.cachedTextGenerator.Invalidate();
             text.cachedTextGenerator.Populate(text.text, text.GetGenerationSettings(text.rectTransform.rect.size));
             text.resizeTextForBestFit = false;
+
+            // A string that generates nothing (empty or only whitespace) has no extents to
+            // measure, and gives no size.
+            if (text.cachedTextGenerator.rectExtents.size.x == 0 || text.cachedTextGenerator.rectExtents.size.y == 0)
+            {
+                continue;
+            }
 
             var resizedFontSize = text.cachedTextGenerator.fontSizeUsedForBestFit;
 

@@ -185,7 +185,7 @@ public static class GameState
 	{
 		// Once someone has holed, each extra shot past their count costs a point; in mode 1 it
 		// also ends this player's hole at once and puts them out above 2.
-		if(_holeLowScore != 0 && MultiShots[MultiPlaying] - MultiShotsBeforeCurrent[MultiPlaying] != _holeLowScore)
+		if(_holeLowScore != 0 && MultiShots[MultiPlaying] - MultiShotsBeforeCurrent[MultiPlaying] > _holeLowScore)
 		{
 			// Checks if hole low is set and this player does not have holelow.
 			MultiScore[MultiPlaying] += 1;
@@ -318,7 +318,7 @@ public static class GameState
 				{
 					// A point is won only when the hole low is not shared by every player still
 					// in.
-					if(_holeLowScore == MultiShots[i] - MultiShotsBeforeCurrent[i] && !HasGameOver[i] && holeLowCount != MultiplayerModeSettings.PlayerCount + 2 - _gameOverCount)
+					if(_holeLowScore == MultiShots[i] - MultiShotsBeforeCurrent[i] && !HasGameOver[i] && holeLowCount != MultiplayerModeSettings.PlayerCount + 2 - HasGameOver.Count(b => b))
 					{
 						MultiScore[i] -= 1;
 					}

@@ -126,8 +126,8 @@ public class GeneralMenuProperties : MonoBehaviour
             // If an input field is selected, make sure that we do not navigate away on accident
             if (EventSystem.current.currentSelectedGameObject.GetComponent<InputField>())
             {
-                // Record when the field was first focused; the flag is cleared only when the field
-                // is left this way.
+                // Record when the field was first focused; the flag is cleared when the field is
+                // left this way or anything else is selected.
                 if (!_inInput)
                 {
                     _inInput = true;
@@ -175,6 +175,10 @@ public class GeneralMenuProperties : MonoBehaviour
                         _inInput = false;
                     }
                 }
+            }
+            else
+            {
+                _inInput = false;
             }
 
             // If the currently selected object is an arrow-toggle (like the Profile Select menu button highlighter), highlight accordingly
@@ -515,8 +519,8 @@ public class GeneralMenuProperties : MonoBehaviour
         }
 
         _fadeIn = false;
-        // Turns Unity navigation back on after a fade-in, even in AirConsole mode.
-        EventSystem.current.sendNavigationEvents = true;
+        // Turns Unity navigation back on after a fade-in, except in AirConsole mode.
+        EventSystem.current.sendNavigationEvents = !SocialSystemToggle.AirConsole;
     }
 
     private void OnMessage(int deviceId, JToken data)

@@ -49,11 +49,7 @@ public class HelpMenu : MonoBehaviour {
                         _helpControls[3].SetActive(false);
                         _helpControls[4].SetActive(false);
                     }
-                }
-
-                // This check is separate from the one above, so ControllerType 1 switches to guide
-                // 2 even when the phone-controller branch just chose guide 4.
-                if (GameSettings.ControllerType == 1) {
+                } else if (GameSettings.ControllerType == 1) {
                     if (!_helpControls[2].activeSelf) {
                         _helpControls[0].SetActive(false);
                         _helpControls[1].SetActive(false);

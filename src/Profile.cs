@@ -561,10 +561,8 @@ public class Profile
         if (ModeSettings.RandomModifiers && constString != "Rounds Completed " && constString != "Rounds Won ")
         {
             //Record totals for hole modifiers
-            string holeModString = (ModeSettings.InverseSizing ? "Inverted Ball Size " : string.Empty)
+            string holeModString = (ModeSettings.InverseSizing ? "Inverted Ball Size" : string.Empty)
                 + (string.IsNullOrEmpty(ModeSettings.GetHoleModifierName()) ? string.Empty : ", ") + ModeSettings.GetHoleModifierName();
-            // The key written here ends its inverse sizing part with a trailing space, which
-            // differs from the key that GetCount reads for HoleModifier.
             Set(constString + holeModString, GetInt(constString + holeModString) + 1);
         }
         //Only set the rest of the modifiers on the first of a round, dont want any contradictory stats

@@ -129,6 +129,9 @@ public class ProfileMenu : MonoBehaviour
             _newNumber = ProfileSystem.Profiles.Count + 1;
             _profileName.text = "Profile " + _newNumber;
             _profileNameInput.text = "Profile " + _newNumber;
+            // A new profile starts with no invert marks.
+            _invertXText.text = string.Empty;
+            _invertYText.text = string.Empty;
 
             (_cancelButton.transform as RectTransform).anchorMin = new Vector2(0.505f, 0f);
             (_cancelButton.transform as RectTransform).anchorMax = new Vector2(0.805f, 0.1f);

@@ -50,18 +50,18 @@ public class ProfileSelectMenu : MonoBehaviour
     
     public void ChangePage(int change)
     {
-        // The last page holds the slot at index Count, kept for "Create New". With 4 buttons and 7
-        // profiles, 7/4 = 1 gives pages 0 and 1.
+        // The last page holds the slot at index Count, kept for "Create New", or without it under
+        // AirConsole the last profile. With 4 buttons and 7 profiles, 7/4 = 1 gives pages 0 and 1.
         var validProfiles = ProfileSystem.Profiles.Where(p => !p.Deleted).ToList();
         _currentPageNumber += change;
-        if (_currentPageNumber > validProfiles.Count / _profileButtons.Length)
+        if (_currentPageNumber > (validProfiles.Count - (SocialSystemToggle.AirConsole ? 1 : 0)) / _profileButtons.Length)
         {
             _currentPageNumber = 0;
         }
 
         if (_currentPageNumber < 0)
         {
-            _currentPageNumber = validProfiles.Count / _profileButtons.Length;
+            _currentPageNumber = (validProfiles.Count - (SocialSystemToggle.AirConsole ? 1 : 0)) / _profileButtons.Length;
         }
         
         _pageNumber.text = "Page " + (_currentPageNumber + 1);
@@ -88,7 +88,7 @@ public class ProfileSelectMenu : MonoBehaviour
         }
 
         // A shorter list, such as a seat's, may end before the page left open; it opens on the first.
-        if (_currentPageNumber > validProfiles.Count / _profileButtons.Length)
+        if (_currentPageNumber > (validProfiles.Count - (SocialSystemToggle.AirConsole ? 1 : 0)) / _profileButtons.Length)
         {
             _currentPageNumber = 0;
             _pageNumber.text = "Page 1";

@@ -569,8 +569,9 @@ public class Scorecard : MonoBehaviour
                 }
             }
 
-            // The lowest shot total leads, and every player tied on it gets the label.
-            int winner = GameState.MultiShots.Min();
+            // The lowest shot total of the players still in leads, and every player tied on it
+            // gets the label.
+            int winner = GameState.MultiShots.Where((shots, i) => GameState.MultiScore[i] < 3).DefaultIfEmpty().Min();
 
             // Update total score and display the winner.
             for (int i = 0; i < MultiplayerModeSettings.PlayerCount + 2; i++)

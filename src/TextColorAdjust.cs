@@ -37,6 +37,8 @@ public class TextColorAdjust : MonoBehaviour {
 
     private void ChangeColor(Color oldColor, Color newColor)
     {
+        // A fade still running would go on writing its own colour.
+        StopAllCoroutines();
         // When the previous colour was fully transparent or the text is hidden, the colour is set
         // at once with no fade.
         if (Mathf.Approximately(oldColor.a, 0) || !_thisText.IsActive())

@@ -237,6 +237,7 @@ namespace UnityEngine
         public bool IsInvoking(string methodName) => Engine.Invokes.Any(i => i.Owner == this && i.Method == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public void StopAllCoroutines() => Engine.Coroutines.ForEach(c => c.Done |= c.Owner == this);
     }
 
     public class Coroutine
