@@ -245,8 +245,10 @@ public static class BestFitExtensions
         // retVal is the smallest fitting size over all candidate strings, with 0 meaning none yet.
         var retVal = 0;
 
-        // The displayed string is saved here and put back after the candidates have been tried.
+        // The displayed string and size are saved here and put back after the candidates have been
+        // tried.
         var t = text.text;
+        var fontSize = text.fontSize;
 
         //need to enter at least one string
         if (newStrings == null)
@@ -355,8 +357,9 @@ public static class BestFitExtensions
                 retVal = resizedFontSize;
             }
         }
-        // Puts back the string that was displayed before the candidates were tried.
+        // Puts back the string and size that were displayed before the candidates were tried.
         text.text = t;
+        text.fontSize = fontSize;
 
         // A scale above 1 can push the size past the maximum, so it is clamped to the BestFit
         // maximum or to 300.

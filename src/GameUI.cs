@@ -507,8 +507,8 @@ public class GameUI : MonoBehaviour
         HideMenus();
         _instance._scorecard.MultiGameEnd();
 
-        // After a multiplayer game on AirConsole, control passes to the first player who has a
-        // profile that is not deleted.
+        // After a multiplayer game on AirConsole, control passes to the first player whose profile
+        // is not deleted.
         if (SocialSystemToggle.AirConsole)
         {
             GameState.MultiPlaying = 0;
@@ -516,7 +516,7 @@ public class GameUI : MonoBehaviour
             // MultiPlayerProfiles.
             for(int i=0; i<MultiplayerModeSettings.PlayerCount + 2; i++)
             {
-                if(ProfileSystem.MultiPlayerProfiles[i] == null || ProfileSystem.MultiPlayerProfiles[i].Deleted)
+                if(ProfileSystem.MultiPlayerProfiles[i].Deleted)
                 {
                     GameState.MultiPlaying++;
                 }

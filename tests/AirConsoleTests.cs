@@ -91,6 +91,9 @@ namespace Tests
             var output = ExampleRun.Play("phone join 2 Bob\nphone 2 {\"Select\"\nphone 9 {\"Select\":true}\nphone join 2 Bo\nphone leave 7\nphone join 0 Zed\n", null, "--social", "airconsole");
             Has(output, "bad JSON from phone 2", "phone 9 is not connected", "phone 2 cannot join", "phone 7 is not connected", "phone 0 cannot join");
             Assert.StartsWith("AirConsole is off", ExampleRun.Play("phone join 1 Ann\n"));
+            // Six phones fill the list's one page; with no Create New slot, the page arrows stay on it.
+            var six = Play(string.Concat(Enumerable.Range(1, 6).Select(i => $"phone join {i} P{i}\n")) + "wait 1\nclick Profiles\nclick Page/Right\nshow\n");
+            Has(six[0].Show, "Page/Value = \"Page 1\"", "Slot 6/Text = \"P6\"");
         }
 
         [Fact]

@@ -204,6 +204,41 @@ namespace Tests
             Assert.True(GameState.HasGameOver[0]);
             Assert.False(GameState.Playing);
             Assert.Equal(new[] { "Winner!" }, Texts("Winner"));
+
+            // Stroke play, three players over 3 holes: Red starts nine shots ahead of the others and
+            // is out on hole 1 with 13; the two still in tie on 14 and both win.
+            LoadMulti(0, 3, 2, () => ProfileSystem.MultiPlayerProfiles[0].Handicap = 9);
+            Assert.Equal(new[] { -9, 0, 0 }, GameState.MultiScore);
+            GameState.MoveToNextPlayer();
+            GameState.Holed();
+            GameState.Holed();
+            while (!GameState.HasGameOver[0]) GameState.MoveToNextPlayer();
+            for (int hole = 2; hole <= 3; hole++)
+            {
+                GameState.MoveToNextPlayer();
+                GameState.MoveToNextPlayer();
+                GameState.Holed();
+                GameState.Holed();
+            }
+            Assert.False(GameState.Playing);
+            Assert.Equal(new[] { 13, 14, 14 }, GameState.MultiShots);
+            Assert.Equal(new[] { "Winner!", "Winner!" }, Texts("Winner"));
+
+            // Match play, three players over 9 holes: Yellow starts nine shots behind, loses holes 1
+            // and 2 and goes out on hole 3, where the two still in share the low and win no point.
+            LoadMulti(1, 3, 1, () => ProfileSystem.MultiPlayerProfiles[0].Handicap = ProfileSystem.MultiPlayerProfiles[1].Handicap = 9);
+            Assert.Equal(new[] { -9, -9, 0 }, GameState.MultiScore);
+            GameState.Holed();
+            GameState.Holed();
+            GameState.MoveToNextPlayer();
+            GameState.Holed();
+            GameState.MoveToNextPlayer();
+            GameState.Holed();
+            Assert.Equal(new[] { -11, -11, 2 }, GameState.MultiScore);
+            GameState.MoveToNextPlayer();
+            GameState.Holed();
+            GameState.Holed();
+            Assert.Equal(new[] { -11, -11, 4 }, GameState.MultiScore);
         }
 
         [Fact]

@@ -226,6 +226,10 @@ click Slot 3
 click Delete
 click Confirm Delete
 show
+click Slot 2
+click Save
+click Slot 6
+show
 quit
 ", prefs));
             Has(shows[0], "Profile Name = \"Profile 6\"", "Save/Text = \"Create\"", "Cancel/Text = \"Cancel\"", "Page/Value = \"Page 1\"");
@@ -241,6 +245,8 @@ quit
             Assert.Equal(1, Saved(prefs, "ints", "Profile 5 InvertY").GetInt32());
             Assert.Equal(1, Saved(prefs, "ints", "Profile 1 InvertX").GetInt32());
             Assert.Equal(1, Saved(prefs, "ints", "Profile 2 Deleted").GetInt32());
+            // A new profile opened after Rose's starts with no invert marks.
+            Has(shows[6], "Profile Name = \"Profile 7\"", "Invert X/Toggle/Box/Check = \"\"");
         }
 
         [Fact]
@@ -371,6 +377,13 @@ show
             Has(shows[2], "Page/Value = \"Modifiers 2\"", "Modifiers 2/Line 2 = \"No Grow: ");
             Has(output, "OpenURL: https://example.com/");
             Has(shows[3], "Credits/Panel/Music = \"Music: Readers! Do You Read?");
+
+            // With DualShock 4 prompts saved, phones on AirConsole still get the phone guide.
+            var prefs = ExampleRun.NewPrefs();
+            ExampleRun.Play("press Submit\nframes 2\nclick Settings\nclick Prompt Type/Right\nquit\n", prefs);
+            var phone = ExampleRun.Play("phone join 1 Ann\nwait 1\nclick Help\nframes 2\nshow\n", prefs, "--social", "airconsole");
+            Has(phone, "Controls/Phone/Line 1 = ");
+            Lacks(phone, "Controls/DualShock 4/");
         }
 
         [Fact]

@@ -73,6 +73,13 @@ namespace Tests
             Assert.Equal(1, profile.HolesInOne(StatType.Custom, "9 Hole Mode"));
             Assert.Equal(3, profile.ShotsTaken(StatType.Custom, "Default Modifiers"));
             Assert.Equal(0, profile.RoundsWon(StatType.Total));
+
+            // Random modifiers with inverted ball size: the hole's modifiers are counted and read
+            // under one key.
+            ModeSettings.RandomModifiers = true;
+            ModeSettings.InverseSizing = true;
+            profile.UpdateShotsTaken();
+            Assert.Equal(1, profile.ShotsTaken(StatType.HoleModifier));
         }
 
         [Fact]
