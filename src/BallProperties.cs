@@ -682,43 +682,43 @@ public class BallProperties : MonoBehaviour
         if (stopPosition.x < 0 || stopPosition.y < 0 || stopPosition.x > Screen.width ||
             stopPosition.y > Screen.height)
         {
-            var dragAmount2 = dragAmount;
+            var edgeDragAmount = dragAmount;
 
             if (stopPosition.x < 0)
             {
-                // Left edge example: start x 200 and stop x -200 give diff2 = (200 + 200) / 200 =
+                // Left edge example: start x 200 and stop x -200 give edgeRatio = (200 + 200) / 200 =
                 // 2, so a 0.3 drag becomes 0.6, because 120 of the 200 available pixels were used.
-                var diff2 = (_dragStart.x - stopPosition.x) / _dragStart.x;
+                var edgeRatio = (_dragStart.x - stopPosition.x) / _dragStart.x;
 
-                if (dragAmount * diff2 > dragAmount2) dragAmount2 = dragAmount * diff2;
+                if (dragAmount * edgeRatio > edgeDragAmount) edgeDragAmount = dragAmount * edgeRatio;
             }
 
             if (stopPosition.y < 0)
             {
-                var diff2 = (_dragStart.y - stopPosition.y) / _dragStart.y;
+                var edgeRatio = (_dragStart.y - stopPosition.y) / _dragStart.y;
 
-                if (dragAmount * diff2 > dragAmount2) dragAmount2 = dragAmount * diff2;
+                if (dragAmount * edgeRatio > edgeDragAmount) edgeDragAmount = dragAmount * edgeRatio;
             }
 
             if (stopPosition.x > Screen.width)
             {
                 // Simplifies to (stop.x - start.x) / (Screen.width - start.x), the same ratio
                 // measured toward the right edge.
-                var diff2 = (Screen.width - _dragStart.x - (Screen.width - stopPosition.x)) /
+                var edgeRatio = (Screen.width - _dragStart.x - (Screen.width - stopPosition.x)) /
                             (Screen.width - _dragStart.x);
 
-                if (dragAmount * diff2 > dragAmount2) dragAmount2 = dragAmount * diff2;
+                if (dragAmount * edgeRatio > edgeDragAmount) edgeDragAmount = dragAmount * edgeRatio;
             }
 
             if (stopPosition.y > Screen.height)
             {
-                var diff2 = (Screen.height - _dragStart.y - (Screen.height - stopPosition.y)) /
+                var edgeRatio = (Screen.height - _dragStart.y - (Screen.height - stopPosition.y)) /
                             (Screen.height - _dragStart.y);
 
-                if (dragAmount * diff2 > dragAmount2) dragAmount2 = dragAmount * diff2;
+                if (dragAmount * edgeRatio > edgeDragAmount) edgeDragAmount = dragAmount * edgeRatio;
             }
 
-            if (dragAmount2 > dragAmount) dragAmount = dragAmount2;
+            if (edgeDragAmount > dragAmount) dragAmount = edgeDragAmount;
         }
 
         var diff = _dragStart - _dragStop;

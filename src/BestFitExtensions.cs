@@ -55,10 +55,10 @@ public static class BestFitExtensions
     {
         //remove empty entries to prevent crashes
         gameObjects = gameObjects?.Where(go => go != null).Distinct().ToArray();
-        // counter is the smallest size found so far and is carried across passes, with 0 meaning
-        // none yet; firstSize holds counter's value from the start of the current pass.
-        var firstSize = 0;
-        var counter = 0;
+        // sharedSize is the smallest size found so far and is carried across passes, with 0 meaning
+        // none yet; previousSize holds sharedSize's value from the start of the current pass.
+        var previousSize = 0;
+        var sharedSize = 0;
         var loopCounter = 0;
         //is there a need to search for hidden canvases and elements?
         if (!includeInactive)
@@ -75,15 +75,15 @@ public static class BestFitExtensions
             return 0;
         }
 
-        // Example: pass 1 moves counter from 0 to 24; pass 2 starts with firstSize 24 and leaves
-        // counter at 24, so the loop stops. If no Text ever gives a size, counter stays 0 and all
+        // Example: pass 1 moves sharedSize from 0 to 24; pass 2 starts with previousSize 24 and leaves
+        // sharedSize at 24, so the loop stops. If no Text ever gives a size, sharedSize stays 0 and all
         // ten passes run.
-        while ((firstSize == 0 || firstSize != counter) && loopCounter < 10)
+        while ((previousSize == 0 || previousSize != sharedSize) && loopCounter < 10)
         //if every label has been checked twice once and the fontsize has not been changed in the last itereation, immidietly end the loop
         //also end the loop after the 10th iteration to prevent infinite loops
         {
-            // counter is never reset, so across passes it can only shrink or stay the same.
-            firstSize = counter;
+            // sharedSize is never reset, so across passes it can only shrink or stay the same.
+            previousSize = sharedSize;
             //rebuild all layout groups bottom up
             var layoutGroups =
                 gameObjects
@@ -183,11 +183,11 @@ public static class BestFitExtensions
                     {
                         continue;
                     }
-                    // Keeps the smallest size over all Texts: sizes 30, 24 and 28 leave counter at
+                    // Keeps the smallest size over all Texts: sizes 30, 24 and 28 leave sharedSize at
                     // 24.
-                    if (size < counter || counter == 0)
+                    if (size < sharedSize || sharedSize == 0)
                     {
-                        counter = size;
+                        sharedSize = size;
                     }
                 }
             }
@@ -199,9 +199,9 @@ public static class BestFitExtensions
                 {
                     // Every Text gets the shared size, including Texts that returned 0; when no
                     // Text gave a size, each keeps its own.
-                    if (counter != 0)
+                    if (sharedSize != 0)
                     {
-                        text.fontSize = counter;
+                        text.fontSize = sharedSize;
                     }
                     // ReSharper disable once CoVariantArrayConversion
                     var components = text.GetComponentsInParent<BestFit>(true);
@@ -234,7 +234,7 @@ public static class BestFitExtensions
             loopCounter++;
         }
         // Returns the shared size, which is 0 when no Text produced one.
-        return counter;
+        return sharedSize;
     }
 
     /// <summary>
@@ -242,36 +242,36 @@ public static class BestFitExtensions
     /// </summary>
     private static int GetBestFitSize(Text text, List<string> newStrings)
     {
-        // retVal is the smallest fitting size over all candidate strings, with 0 meaning none yet.
-        var retVal = 0;
+        // smallestSize is the smallest fitting size over all candidate strings, with 0 meaning none yet.
+        var smallestSize = 0;
 
         // The displayed string and size are saved here and put back after the candidates have been
         // tried.
-        var t = text.text;
-        var fontSize = text.fontSize;
+        var shownText = text.text;
+        var shownFontSize = text.fontSize;
 
         //need to enter at least one string
         if (newStrings == null)
         {
             // A null list is replaced by a local list that holds only the current text.
-            newStrings = new List<string> { t };
+            newStrings = new List<string> { shownText };
         }
         //if the new strings don't contain the currently displayed one, add it so it does
-        if (!newStrings.Contains(t))
+        if (!newStrings.Contains(shownText))
         {
             // A list passed in is appended to in place, so the caller's list gains the current
             // text; the Contains check stops it being added twice. BestFit passes each Text its
             // own copy.
-            newStrings.Add(t);
+            newStrings.Add(shownText);
         }
 
         // Without a BestFit ancestor, the bounds default to 1 and 300. Inactive ancestors count,
         // as the Texts themselves may be inactive.
         var best = text.GetComponentInParent<BestFit>(true);
 
-        foreach (var vT in newStrings)
+        foreach (var candidate in newStrings)
         {
-            text.text = vT;
+            text.text = candidate;
             // Unity's best fit is switched on only for this Populate. It searches between the
             // minimum and the maximum plus one, and fontSizeUsedForBestFit then holds the size it
             // picked.
@@ -352,17 +352,17 @@ public static class BestFitExtensions
             // Rounds down, so 40 at scale 0.75 gives 30.
             resizedFontSize = Mathf.FloorToInt(resizedFontSize * scale);
 
-            if (resizedFontSize < retVal || retVal == 0)
+            if (resizedFontSize < smallestSize || smallestSize == 0)
             {
-                retVal = resizedFontSize;
+                smallestSize = resizedFontSize;
             }
         }
         // Puts back the string and size that were displayed before the candidates were tried.
-        text.text = t;
-        text.fontSize = fontSize;
+        text.text = shownText;
+        text.fontSize = shownFontSize;
 
         // A scale above 1 can push the size past the maximum, so it is clamped to the BestFit
         // maximum or to 300.
-        return Mathf.Min(retVal, best ? best.MaxFontSize : 300);
+        return Mathf.Min(smallestSize, best ? best.MaxFontSize : 300);
     }
 }

@@ -374,20 +374,20 @@ public static class GameState
 					// Stops early if the nearest trailing player cannot catch the lowest score in
 					// the holes left, counting a gap of 2 points per hole; 100 means no such
 					// player.
-					int worstMultiScore = MultiScore.Min();
+					int lowestMultiScore = MultiScore.Min();
 					float closestGap = 100f;
 					for(int i = 0; i < MultiplayerModeSettings.PlayerCount + 2; i++)
 					{
-						if((MultiScore[i] - worstMultiScore) * 0.5f < closestGap && MultiScore[i] - worstMultiScore != 0)
+						if((MultiScore[i] - lowestMultiScore) * 0.5f < closestGap && MultiScore[i] - lowestMultiScore != 0)
 						{
-							closestGap = (MultiScore[i] - worstMultiScore) * 0.5f;
+							closestGap = (MultiScore[i] - lowestMultiScore) * 0.5f;
 						}
 					}
 
 					int maxLength = MultiplayerModeSettings.Length == 0 ? 18 : (MultiplayerModeSettings.Length == 1 ? 9 : 3);
 					if(closestGap > maxLength - HoleNumber && !Mathf.Approximately(closestGap, 100.0f))
 					{
-						// Do not continue if the closest player would not be able to reach the worst in time.
+						// Do not continue if the closest player would not be able to reach the lowest in time.
 						GameFinish();
 						return;
 					}

@@ -295,7 +295,7 @@ public class GeneralMenuProperties : MonoBehaviour
                 // Assumes the selected object has a Selectable; one that is merely inactive
                 // without a Selectable would throw here.
                 var nav = EventSystem.current.currentSelectedGameObject.GetComponent<Selectable>().navigation;
-                var inputChange = EventSystem.current.currentSelectedGameObject.GetComponent<InputField>();
+                var previousInputField = EventSystem.current.currentSelectedGameObject.GetComponent<InputField>();
 
                 // The "down", "left" and "right" cases mirror this one with their directions
                 // swapped.
@@ -471,7 +471,7 @@ public class GeneralMenuProperties : MonoBehaviour
 
                 // Switch the phone controller's view when the selection moves onto or off an input
                 // field.
-                if (inputChange != EventSystem.current.currentSelectedGameObject.GetComponent<InputField>())
+                if (previousInputField != EventSystem.current.currentSelectedGameObject.GetComponent<InputField>())
                     AirConsoleSettings.ChangeView();
             }
     }
@@ -538,7 +538,7 @@ public class GeneralMenuProperties : MonoBehaviour
             {
                 if ((bool)data["dpad-left"]["pressed"])
                 {
-                    var inputChange = EventSystem.current.currentSelectedGameObject.GetComponent<InputField>();
+                    var previousInputField = EventSystem.current.currentSelectedGameObject.GetComponent<InputField>();
 
                     switch ((string)data["dpad-left"]["message"]["direction"])
                     {
@@ -604,7 +604,7 @@ public class GeneralMenuProperties : MonoBehaviour
                             break;
                     }
 
-                    if (inputChange != EventSystem.current.currentSelectedGameObject.GetComponent<InputField>())
+                    if (previousInputField != EventSystem.current.currentSelectedGameObject.GetComponent<InputField>())
                         AirConsoleSettings.ChangeView();
                 }
             }

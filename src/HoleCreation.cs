@@ -295,27 +295,27 @@ public class HoleCreation : MonoBehaviour
         while (_currentEdge.x < 10.75f)
         {
             int hole = UnityEngine.Random.Range(0, 100);
-            int rand = 0;
+            int pieceTypeCount = 0;
 
             if (ModeSettings.CourseModifiers[0])
             {
-                rand += 1;
+                pieceTypeCount += 1;
             }
 
             if (ModeSettings.CourseModifiers[1])
             {
-                rand += 2;
+                pieceTypeCount += 2;
             }
 
             if (ModeSettings.CourseModifiers[2])
             {
-                rand += 2;
+                pieceTypeCount += 2;
             }
 
-            // Piece type is picked by reducing a 0..99 roll modulo the count of enabled course
-            // modifiers, then shifting it past disabled types; with no modifier enabled rand stays
-            // 0 and the modulo throws DivideByZeroException.
-            hole %= rand;
+            // Piece type is picked by reducing a 0..99 roll modulo the count of piece types the
+            // enabled course modifiers allow, then shifting it past disabled types; with no
+            // modifier enabled pieceTypeCount stays 0 and the modulo throws DivideByZeroException.
+            hole %= pieceTypeCount;
 
             if (!ModeSettings.CourseModifiers[0])
             {

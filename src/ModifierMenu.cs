@@ -87,21 +87,21 @@ public class ModifierMenu : MonoBehaviour
         ChangeText();
     }
 
-    public void ChangeCourse(int change)
+    public void ChangeCourse(int index)
     {
-        ModeSettings.CourseModifiers[change] = !ModeSettings.CourseModifiers[change];
+        ModeSettings.CourseModifiers[index] = !ModeSettings.CourseModifiers[index];
         // Undoes the toggle if it would turn off all of the first three course modifiers, so one
         // always stays on.
         if (!ModeSettings.CourseModifiers[0] && !ModeSettings.CourseModifiers[1] && !ModeSettings.CourseModifiers[2])
         {
-            ModeSettings.CourseModifiers[change] = !ModeSettings.CourseModifiers[change];
+            ModeSettings.CourseModifiers[index] = !ModeSettings.CourseModifiers[index];
         }
         ChangeText();
     }
 
-    public void ChangeBallMods(int change)
+    public void ChangeBallMods(int index)
     {
-        ModeSettings.BallModifiers[change] = !ModeSettings.BallModifiers[change];
+        ModeSettings.BallModifiers[index] = !ModeSettings.BallModifiers[index];
 
         // Ball modifier 1 and inverted sizing exclude each other; turning it on clears the
         // inversion.

@@ -315,10 +315,10 @@ public class MultiModeMenu : MonoBehaviour {
         // Measures with a long sample string so the shared size fits every option, then restores
         // the real text.
         _lengthText.text = "Three Players";
-        var bestFitCount = textObjects.BestFit();
+        var bestFitSize = textObjects.BestFit();
 
         _lengthText.text = lengthOldText;
-        _multiModifierText.resizeTextMaxSize = bestFitCount;
+        _multiModifierText.resizeTextMaxSize = bestFitSize;
 
         _playerProfileTexts.ForceOneLine().BestFit();
         _playerStatTexts.Where(p => !string.IsNullOrEmpty(p.text) && _playerStatTexts.IndexOf(p) < 4).BestFit(true, new List<string> { "Holes Played With Current Modifiers" });
@@ -330,13 +330,13 @@ public class MultiModeMenu : MonoBehaviour {
 
         // Fits both help texts in turn and keeps the smaller size, so switching mode does not
         // change the font size; 500 is the starting ceiling.
-        int minWidth = 500;
+        int minSize = 500;
         for (int i = 0; i < 2; i++) {
             DisplayMPModeHelp(i);
-            int newWidth = _modeMPHelpText.BestFit();
-            if (newWidth < minWidth) minWidth = newWidth;
+            int newSize = _modeMPHelpText.BestFit();
+            if (newSize < minSize) minSize = newSize;
         }
-        _modeMPHelpText.fontSize = minWidth;
+        _modeMPHelpText.fontSize = minSize;
         // Restores the text for the selected mode after the measuring pass.
         DisplayMPModeHelp(2);
     }

@@ -90,20 +90,20 @@ public static class ProfileSystem {
                 // The default profile goes in before the coloured ones so that it comes first in
                 // Profiles, and a fallback that picks the first profile not deleted lands on it.
                 Profiles.Add(defaultProfile);
-                Profile fourthProfile = new Profile("Red");
-                Profiles.Add(fourthProfile);
+                Profile redProfile = new Profile("Red");
+                Profiles.Add(redProfile);
                 // The four coloured profiles fill multiplayer slots 0 to 3 in the order Red, Blue,
                 // Yellow, Green.
-                SetMultiPlayerProfile(0, fourthProfile.ProfileNumber);
-                Profile thirdProfile = new Profile("Blue");
-                Profiles.Add(thirdProfile);
-                SetMultiPlayerProfile(1, thirdProfile.ProfileNumber);
-                Profile secondProfile = new Profile("Yellow");
-                Profiles.Add(secondProfile);
-                SetMultiPlayerProfile(2, secondProfile.ProfileNumber);
-                Profile firstProfile = new Profile("Green");
-                Profiles.Add(firstProfile);
-                SetMultiPlayerProfile(3, firstProfile.ProfileNumber);
+                SetMultiPlayerProfile(0, redProfile.ProfileNumber);
+                Profile blueProfile = new Profile("Blue");
+                Profiles.Add(blueProfile);
+                SetMultiPlayerProfile(1, blueProfile.ProfileNumber);
+                Profile yellowProfile = new Profile("Yellow");
+                Profiles.Add(yellowProfile);
+                SetMultiPlayerProfile(2, yellowProfile.ProfileNumber);
+                Profile greenProfile = new Profile("Green");
+                Profiles.Add(greenProfile);
+                SetMultiPlayerProfile(3, greenProfile.ProfileNumber);
             }
 
             // The saved choices are applied after the defaults exist; a missing "Single Selected"
@@ -112,8 +112,8 @@ public static class ProfileSystem {
             int selectedSingle = PlayerPrefs.GetInt("Single Selected", 0);
             SetSinglePlayerProfile(selectedSingle);
             for (int i = 0; i < 4; i++) {
-                int selectedMultiI = PlayerPrefs.GetInt("Multi Selected " + i, -1);
-                SetMultiPlayerProfile(i, selectedMultiI);
+                int selectedMulti = PlayerPrefs.GetInt("Multi Selected " + i, -1);
+                SetMultiPlayerProfile(i, selectedMulti);
             }
             // With AirConsole off, SetSinglePlayerProfile uses First rather than FirstOrDefault,
             // so it throws if every profile is deleted; otherwise this line would throw on a null
@@ -128,25 +128,25 @@ public static class ProfileSystem {
             if (Profiles.Count == 0) {
                 Profile defaultProfile = new Profile("Player");
                 Profiles.Add(defaultProfile);
-                Profile fourthProfile = new Profile("Red");
-                Profiles.Add(fourthProfile);
-                SetMultiPlayerProfile(0, fourthProfile.ProfileNumber);
-                Profile thirdProfile = new Profile("Blue");
-                Profiles.Add(thirdProfile);
-                SetMultiPlayerProfile(1, thirdProfile.ProfileNumber);
-                Profile secondProfile = new Profile("Yellow");
-                Profiles.Add(secondProfile);
-                SetMultiPlayerProfile(2, secondProfile.ProfileNumber);
-                Profile firstProfile = new Profile("Green");
-                Profiles.Add(firstProfile);
-                SetMultiPlayerProfile(3, firstProfile.ProfileNumber);
+                Profile redProfile = new Profile("Red");
+                Profiles.Add(redProfile);
+                SetMultiPlayerProfile(0, redProfile.ProfileNumber);
+                Profile blueProfile = new Profile("Blue");
+                Profiles.Add(blueProfile);
+                SetMultiPlayerProfile(1, blueProfile.ProfileNumber);
+                Profile yellowProfile = new Profile("Yellow");
+                Profiles.Add(yellowProfile);
+                SetMultiPlayerProfile(2, yellowProfile.ProfileNumber);
+                Profile greenProfile = new Profile("Green");
+                Profiles.Add(greenProfile);
+                SetMultiPlayerProfile(3, greenProfile.ProfileNumber);
             }
 
             int selectedSingle = PlayerPrefs.GetInt("Single Selected", 0);
             SetSinglePlayerProfile(selectedSingle);
             for (int i = 0; i < 4; i++) {
-                int selectedMultiI = PlayerPrefs.GetInt("Multi Selected " + i, -1);
-                SetMultiPlayerProfile(i, selectedMultiI);
+                int selectedMulti = PlayerPrefs.GetInt("Multi Selected " + i, -1);
+                SetMultiPlayerProfile(i, selectedMulti);
             }
             Debug.Log(SinglePlayerProfile.Name);
         }

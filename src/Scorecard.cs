@@ -506,16 +506,16 @@ public class Scorecard : MonoBehaviour
         // Create new score data by instantiating and adjusting objects on the canvas.
         for (int i = cropNum; i < totalHoles; i++)
         {
-            GameObject musical = Instantiate(_scoreCardNumber, _totalPosition.transform.parent, false);
+            GameObject holeNumber = Instantiate(_scoreCardNumber, _totalPosition.transform.parent, false);
             // Multiplayer columns start at 0.1025 with a spacing of 0.04 and a width of 0.0375.
             // This leaves room for the player titles on the left.
-            musical.GetComponent<RectTransform>().anchorMin = new Vector2(0.1025f + ((i - cropNum) * 0.04f), 0.8f);
-            musical.GetComponent<RectTransform>().anchorMax = musical.GetComponent<RectTransform>().anchorMin + new Vector2(0.0375f, 0.2f);
-            musical.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-            musical.GetComponent<RectTransform>().sizeDelta = Vector2.zero;
-            musical.GetComponent<Text>().text = (i + 1).ToString();
-            musical.name = "Hole Number";
-            musical.tag = "Scorecard";
+            holeNumber.GetComponent<RectTransform>().anchorMin = new Vector2(0.1025f + ((i - cropNum) * 0.04f), 0.8f);
+            holeNumber.GetComponent<RectTransform>().anchorMax = holeNumber.GetComponent<RectTransform>().anchorMin + new Vector2(0.0375f, 0.2f);
+            holeNumber.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+            holeNumber.GetComponent<RectTransform>().sizeDelta = Vector2.zero;
+            holeNumber.GetComponent<Text>().text = (i + 1).ToString();
+            holeNumber.name = "Hole Number";
+            holeNumber.tag = "Scorecard";
         }
 
         // Fill in the current scores and update the players' scores after each hole.

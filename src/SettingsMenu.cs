@@ -424,7 +424,7 @@ public class SettingsMenu : MonoBehaviour
 
     public void BestFitText()
     {
-        List<RectTransform> nonBestFitables;
+        List<RectTransform> bestFitRects;
         if (_profileText)
         {
             _profileText.ForceOneLine();
@@ -434,24 +434,24 @@ public class SettingsMenu : MonoBehaviour
             .BestFit();
 
 
-        nonBestFitables = GetComponentsInChildren<Button>(true)
+        bestFitRects = GetComponentsInChildren<Button>(true)
             .Where(n => n.name != "Toggle")
             .Select(t => t.GetComponent<RectTransform>())
             .ToList();
-        nonBestFitables.AddRange(GetComponentsInChildren<ArrowSelectHighlight>(true).SelectMany(r => r.CenterObjects).Where(t => t.GetComponentInChildren<Text>(true)).Select(t => t.GetComponent<RectTransform>()).ToList());
-        nonBestFitables.Add(_fullScreenText.transform.parent.parent.parent.GetComponentInChildren<Text>(true).GetComponent<RectTransform>());
+        bestFitRects.AddRange(GetComponentsInChildren<ArrowSelectHighlight>(true).SelectMany(r => r.CenterObjects).Where(t => t.GetComponentInChildren<Text>(true)).Select(t => t.GetComponent<RectTransform>()).ToList());
+        bestFitRects.Add(_fullScreenText.transform.parent.parent.parent.GetComponentInChildren<Text>(true).GetComponent<RectTransform>());
         if (_invertXText)
         {
-            nonBestFitables.Add(_invertXText.transform.parent.parent.parent.GetComponentInChildren<Text>(true).GetComponent<RectTransform>());
+            bestFitRects.Add(_invertXText.transform.parent.parent.parent.GetComponentInChildren<Text>(true).GetComponent<RectTransform>());
         }
         if (_invertYText)
         {
-            nonBestFitables.Add(_invertYText.transform.parent.parent.parent.GetComponentInChildren<Text>(true).GetComponent<RectTransform>());
+            bestFitRects.Add(_invertYText.transform.parent.parent.parent.GetComponentInChildren<Text>(true).GetComponent<RectTransform>());
         }
 
         string currentText = _currentMusic.text;
         _currentMusic.text = "Unfoldment, Revealment, Evolution, Exposition, Integration, Arson";
-        nonBestFitables.BestFit();
+        bestFitRects.BestFit();
         _currentMusic.text = currentText;
     }
 }
