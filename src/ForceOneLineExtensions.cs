@@ -63,8 +63,7 @@ public static class ForceOneLineExtensions
 		{
 			// Passing true also rewrites Text on inactive children, so hidden labels keep one line
 			// when shown later.
-			Text[] componentsInChildren = current.GetComponentsInChildren<Text>(true);
-			foreach(Text text in componentsInChildren)
+			foreach(Text text in current.GetComponentsInChildren<Text>(true))
 			{
 				text.lineSpacing = 100f;
 				text.text = ForceOneLine(text.text);

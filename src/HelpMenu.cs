@@ -124,7 +124,7 @@ public class HelpMenu : MonoBehaviour {
         List<RectTransform> helpRTs = (from r in GetComponentsInChildren<Button>(true)
                                        select r.GetComponent<RectTransform>()).ToList();
         helpRTs.AddRange(GetComponentsInChildren<ArrowSelectHighlight>()
-                         .SelectMany(r => ((IEnumerable<RectTransform>)r.CenterObjects).ToList()));
+                         .SelectMany(r => r.CenterObjects));
 
         // The title is temporarily set to its longest page name so one fit pass sizes every page
         // title the same, then the shown title is put back.

@@ -16,8 +16,6 @@ public class MainMenu : MonoBehaviour
     [SerializeField] GameObject _playIn;
     [SerializeField] GameObject[] _baseButtons;
 
-    static System.Action<bool> sa;
-
 
     public GameObject MainMenuSelected { get { return _mainMenuSelected; } }
     public Button PassAndPlayButton { get { return _passAndPlayButton; } }

@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using NDream.AirConsole;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -61,7 +60,7 @@ public class Profile
         // every answer, so one that holds no block for this UID is left alone.
         if (data[AirConsole.instance.GetUID(ProfileNumber)] == null)
             return;
-        foreach (JProperty prop in ((IEnumerable)data[AirConsole.instance.GetUID(ProfileNumber)]).OfType<JProperty>())
+        foreach (JProperty prop in data[AirConsole.instance.GetUID(ProfileNumber)].OfType<JProperty>())
         {
             if (_airConsoleValues.ContainsKey(prop.Name))
                 _airConsoleValues[prop.Name] = prop.Value;

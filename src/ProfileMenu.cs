@@ -400,9 +400,9 @@ public class ProfileMenu : MonoBehaviour
         GetComponentsInChildren<Text>(true).Where(t => t.name == "Text").ToList().ForEach(t => t.fontSize = bestFit);
         _profileNameInput.GetComponentInChildren<Text>(true).resizeTextMaxSize = bestFit;
         
-        (GetComponentsInChildren<Text>(true).Where(t => t.name == "Name").ToList() as IEnumerable<Component>)
+        GetComponentsInChildren<Text>(true).Where(t => t.name == "Name").ToList()
             .BestFit(true, AwardmentTracking.UnlockedName);
-        (GetComponentsInChildren<Text>(true).Where(t => t.name == "Description").ToList() as IEnumerable<Component>)
+        GetComponentsInChildren<Text>(true).Where(t => t.name == "Description").ToList()
             .BestFit(true, AwardmentTracking.UnlockedDescription);
         _statBase.BestFit(true, new List<string>{"Power Grow Daily Seeds"});
     }

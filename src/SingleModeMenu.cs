@@ -277,10 +277,9 @@ public class SingleModeMenu : MonoBehaviour
         // a negative seed does not flash the range warning.
         if (_setSeedText.text.Length > 0 && _setSeedText.text != "-")
         {
-            var isValid = int.TryParse(_setSeedText.text, out int num);
-            if (isValid)
+            if (int.TryParse(_setSeedText.text, out int seed))
             {
-                ModeSettings.Seed = int.Parse(_setSeedText.text);
+                ModeSettings.Seed = seed;
                 _playButton.interactable = true;
                 _seedWarningObject.SetActive(false);
                 _seedWarning.text = string.Empty;

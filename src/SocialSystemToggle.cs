@@ -252,8 +252,7 @@ public class SocialSystemToggle : MonoBehaviour
     [MonoPInvokeCallback(typeof(KartridgeBindings.KongregateEventListener))]
     private static void OnKongregateEvent(string name, string payload)
     {
-        var logMsg = "[Event:" + name + "] - " + payload;
-        Debug.Log(logMsg);
+        Debug.Log("[Event:" + name + "] - " + payload);
 
         // When the token arrives, each mode's stored personal best is resubmitted. Modes 0, 1, 5
         // and the random-modifier run keep the lowest positive best across profiles, and modes 2
