@@ -56,7 +56,7 @@ public class Ball : MonoBehaviour
     {
         int step = Mathf.Clamp(GameState.Score + 6, 0, 9);
 
-        if (ModeSettings.BallModifiers[1])
+        if (ModeSettings.BallModifiers[(int)BallModifier.No_Grow])
         {
             step = 0;
         }
@@ -92,7 +92,7 @@ public class Ball : MonoBehaviour
         transform.eulerAngles = _shotRotation;
         StopBall();
 
-        if (ModeSettings.BallModifiers[0])
+        if (ModeSettings.BallModifiers[(int)BallModifier.Sticky_Ball])
         {
             _rigidbody.constraints = RigidbodyConstraints2D.FreezeAll;
         }
@@ -150,12 +150,12 @@ public class Ball : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D collision)
     {
-        if (ModeSettings.BallModifiers[2])
+        if (ModeSettings.BallModifiers[(int)BallModifier.Invisiball])
         {
             TriggerVisibleHit();
         }
 
-        if (ModeSettings.BallModifiers[0])
+        if (ModeSettings.BallModifiers[(int)BallModifier.Sticky_Ball])
         {
             Stick(collision.contacts[0].point);
         }

@@ -47,7 +47,7 @@ public class BallProperties : MonoBehaviour
     public static List<Vector3> MultiStickyRotation;
     /// <summary>
     /// Rectangle passed to Physics2D.OverlapArea with _ballLayer. A resting ball that overlaps it
-    /// counts as holed, and a moving ball inside it is made visible under BallModifiers[2].
+    /// counts as holed, and a moving ball inside it is made visible under Invisiball.
     /// </summary>
     public static Bounds HoleBounds;
 
@@ -55,7 +55,7 @@ public class BallProperties : MonoBehaviour
 
     /// <summary>
     /// Ground-only mask. A resting ball off this layer is woken instead of ending the stroke unless
-    /// BallModifiers[0] is on, and the roll-off stop in FixedUpdate requires contact with it.
+    /// Sticky Ball is on, and the roll-off stop in FixedUpdate requires contact with it.
     /// </summary>
     [SerializeField] private LayerMask _groundLayer;
 
@@ -86,7 +86,7 @@ public class BallProperties : MonoBehaviour
 
     /// <summary>
     /// On every shot each wall's layer is switched to PortalWall, Ground or Wall depending on the
-    /// modifiers; during the flash it goes back to Wall when CourseModifiers[3] is on.
+    /// modifiers; during the flash it goes back to Wall when Portal Walls is on.
     /// </summary>
     [SerializeField] private List<GameObject> _walls;
 
@@ -373,8 +373,8 @@ public class BallProperties : MonoBehaviour
         if (IsInvoking("GreenFlash")) // If the player has made a stroke, invokes the green flash which makes the ball go bright green
         {
             // During the 0.1 seconds GreenFlash is pending after the ball rests, walls go back to
-            // the Wall layer under CourseModifiers[3], replacing the PortalWall layer HitBall set.
-            if (ModeSettings.CourseModifiers[3]) // 5 of hearts changes walls
+            // the Wall layer under Portal Walls, replacing the PortalWall layer HitBall set.
+            if (ModeSettings.CourseModifiers[(int)CourseModifier.Portal_Walls]) // 5 of hearts changes walls
             {
                 _walls.ForEach(wall => wall.layer = LayerMask.NameToLayer("Wall"));
             }
@@ -389,9 +389,9 @@ public class BallProperties : MonoBehaviour
             // check below.
             _ballRenderer.color = Color.white; // Set colour to default
 
-            // Under BallModifiers[2] the ball is transparent except while the Ball's visible timer
+            // Under Invisiball the ball is transparent except while the Ball's visible timer
             // is running.
-            if (ModeSettings.BallModifiers[2] && !CurrentBall.InvokingVisible()) // If 8 of clubs is activated, set ball opacity to 0
+            if (ModeSettings.BallModifiers[(int)BallModifier.Invisiball] && !CurrentBall.InvokingVisible()) // If 8 of clubs is activated, set ball opacity to 0
             {
                 if (!Mathf.Approximately(_ballRenderer.color.a, 0f))
                 {
@@ -408,9 +408,9 @@ public class BallProperties : MonoBehaviour
             {
                 // Runs while the ball is awake but ReadyForHit is true. If the rigidbody touches a
                 // layer but the overlap collider finds nothing except the ball and its children,
-                // the ball is stopped. With BallModifiers[0] any layer counts; otherwise only the
+                // the ball is stopped. With Sticky Ball any layer counts; otherwise only the
                 // Ground layer.
-                if ((ModeSettings.BallModifiers[0] ? _ballRigidbody.IsTouchingLayers() : _ballRigidbody.IsTouchingLayers(1 << LayerMask.NameToLayer("Ground")))) // If Ace of clubs isn't active
+                if ((ModeSettings.BallModifiers[(int)BallModifier.Sticky_Ball] ? _ballRigidbody.IsTouchingLayers() : _ballRigidbody.IsTouchingLayers(1 << LayerMask.NameToLayer("Ground")))) // If Ace of clubs isn't active
                 {
                     // At most five contacts are collected; unused slots stay null, and the count
                     // filters them out.
@@ -423,7 +423,7 @@ public class BallProperties : MonoBehaviour
                 }
             }
 
-            if (ModeSettings.CourseModifiers[3] && !IsInvoking("GreenFlash") && !IsInvoking("Portal")) // 5 of hearts check every frame if the ball hits the portal wall
+            if (ModeSettings.CourseModifiers[(int)CourseModifier.Portal_Walls] && !IsInvoking("GreenFlash") && !IsInvoking("Portal")) // 5 of hearts check every frame if the ball hits the portal wall
             {
                 // Wraps when the collider crosses x = ±10.75 or touches the PortalWall layer. It is
                 // skipped while GreenFlash is pending and during the 0.04-second Portal window, so
@@ -518,7 +518,7 @@ public class BallProperties : MonoBehaviour
                 if (!IsInvoking("JustHit"))
                 {
                     // Stops invoke repetition if the amount of tiles are low
-                    if (!_ballCollider.IsTouchingLayers(_groundLayer) && !ModeSettings.BallModifiers[0]) // If Ace of clubs isn't active
+                    if (!_ballCollider.IsTouchingLayers(_groundLayer) && !ModeSettings.BallModifiers[(int)BallModifier.Sticky_Ball]) // If Ace of clubs isn't active
                     {
                         // Waking the ball and returning skips the rest of Update for this frame,
                         // so a ball resting off ground is checked again until physics moves it or
@@ -550,9 +550,9 @@ public class BallProperties : MonoBehaviour
                                                                    CurrentBall.transform.localScale.y * 0.25f, 0);
                             MultiRotation[GameState.MultiPlaying] = CurrentBall.transform.eulerAngles;
 
-                            if (ModeSettings.BallModifiers[0])
+                            if (ModeSettings.BallModifiers[(int)BallModifier.Sticky_Ball])
                             {
-                                // With BallModifiers[0] the turn change is delayed 0.1 seconds
+                                // With Sticky Ball the turn change is delayed 0.1 seconds
                                 // through MultiStickyGap; GreenFlash is still scheduled below as
                                 // well.
                                 Invoke("MultiStickyGap", 0.1f);
@@ -638,14 +638,14 @@ public class BallProperties : MonoBehaviour
                 }
 
                 // Force the hide of the ball if the ball is within the hole's area
-                if (ModeSettings.BallModifiers[2] && Physics2D.OverlapArea(HoleBounds.min, HoleBounds.max, _ballLayer))
+                if (ModeSettings.BallModifiers[(int)BallModifier.Invisiball] && Physics2D.OverlapArea(HoleBounds.min, HoleBounds.max, _ballLayer))
                 {
-                    // Under BallModifiers[2], a ball crossing the hole area is made visible.
+                    // Under Invisiball, a ball crossing the hole area is made visible.
                     CurrentBall.TriggerVisibleHit();
                 }
 
                 // 5 of hearts check if ball hits portal wall
-                if (ModeSettings.CourseModifiers[3] && !IsInvoking("Portal")) // 5 of hearts
+                if (ModeSettings.CourseModifiers[(int)CourseModifier.Portal_Walls] && !IsInvoking("Portal")) // 5 of hearts
                 {
                     // Unlike the check for a resting ball, a moving ball wraps on the x limits
                     // alone, not on contact with mask 13.
@@ -834,7 +834,7 @@ public class BallProperties : MonoBehaviour
         // Changes all walls between ground and wall, So immediately when it's checked the next frame, it won't trigger a prompt success
         _walls.ForEach(wall =>
             wall.layer = LayerMask.NameToLayer(
-                ModeSettings.CourseModifiers[3] ? "PortalWall" : ModeSettings.BallModifiers[0] ? "Ground" : "Wall"));
+                ModeSettings.CourseModifiers[(int)CourseModifier.Portal_Walls] ? "PortalWall" : ModeSettings.BallModifiers[(int)BallModifier.Sticky_Ball] ? "Ground" : "Wall"));
 
         // Opening any menu after the shot is prevented by hiding them here and by disabling the UI
         // below.
@@ -1000,7 +1000,7 @@ public class BallProperties : MonoBehaviour
             // An open near-edge spot, or a raise of more than 20 units, ends the search.
             if (!PortalOverlapCheck(position) || yIncrease > 20f)
             {
-                if (ModeSettings.BallModifiers[2]) // 8 of clubs teleporatation trigger visible
+                if (ModeSettings.BallModifiers[(int)BallModifier.Invisiball]) // 8 of clubs teleporatation trigger visible
                     CurrentBall.TriggerVisibleHit();
 
                 // Usually the ball bounce perfectly up and down, this adds the check if ball is rolling perfectly from the floor or not
@@ -1019,8 +1019,8 @@ public class BallProperties : MonoBehaviour
                     _ballRigidbody.velocity = new Vector2(-_ballRigidbody.velocity.x, _ballRigidbody.velocity.y);
                 }
 
-                // Under BallModifiers[0] the ball sticks on the edge line of the side it is on.
-                if (ModeSettings.BallModifiers[0])
+                // Under Sticky Ball the ball sticks on the edge line of the side it is on.
+                if (ModeSettings.BallModifiers[(int)BallModifier.Sticky_Ball])
                     CurrentBall.Stick(new Vector2(CurrentBall.transform.position.x > 0 ? 10.75f : -10.75f,
                         CurrentBall.transform.position.y));
             }

@@ -297,17 +297,17 @@ public class HoleCreation : MonoBehaviour
             int hole = UnityEngine.Random.Range(0, 100);
             int pieceTypeCount = 0;
 
-            if (ModeSettings.CourseModifiers[0])
+            if (ModeSettings.CourseModifiers[(int)CourseModifier.Flat_Lands])
             {
                 pieceTypeCount += 1;
             }
 
-            if (ModeSettings.CourseModifiers[1])
+            if (ModeSettings.CourseModifiers[(int)CourseModifier.Hilly])
             {
                 pieceTypeCount += 2;
             }
 
-            if (ModeSettings.CourseModifiers[2])
+            if (ModeSettings.CourseModifiers[(int)CourseModifier.Curves])
             {
                 pieceTypeCount += 2;
             }
@@ -317,16 +317,16 @@ public class HoleCreation : MonoBehaviour
             // modifier enabled pieceTypeCount stays 0 and the modulo throws DivideByZeroException.
             hole %= pieceTypeCount;
 
-            if (!ModeSettings.CourseModifiers[0])
+            if (!ModeSettings.CourseModifiers[(int)CourseModifier.Flat_Lands])
             {
-                // Without modifier 0 the value 0 (which places the cup early) can never come out,
+                // Without Flat Lands the value 0 (which places the cup early) can never come out,
                 // so the cup only appears once the edge passes 6.1.
                 hole += 1;
             }
 
-            // Without modifier 1 the slope values 1 and 2 are skipped, so a non-zero roll lands on
+            // Without Hilly the slope values 1 and 2 are skipped, so a non-zero roll lands on
             // 3 or above and always becomes a curve.
-            if (!ModeSettings.CourseModifiers[1] && hole > 0)
+            if (!ModeSettings.CourseModifiers[(int)CourseModifier.Hilly] && hole > 0)
             {
                 hole += 2;
             }
@@ -763,11 +763,11 @@ public class HoleCreation : MonoBehaviour
 
     private void AdjustBall()
     {
-        if (ModeSettings.BallShapeModifier == 2)
+        if (ModeSettings.BallShapeModifier == (int)BallShape.Square)
         {
             BallProperties.SetBall(_ballSquare);
         }
-        else if (ModeSettings.BallShapeModifier == 1)
+        else if (ModeSettings.BallShapeModifier == (int)BallShape.Egg)
         {
             BallProperties.SetBall(_ballEgg);
         }
@@ -776,11 +776,11 @@ public class HoleCreation : MonoBehaviour
             BallProperties.SetBall(_ballCircle);
         }
 
-        if (ModeSettings.BallShapeModifier == 2)
+        if (ModeSettings.BallShapeModifier == (int)BallShape.Square)
         {
             BallProperties.CurrentBall.transform.eulerAngles = new Vector3(0, 0, 45);
         }
-        else if (ModeSettings.BallShapeModifier == 1)
+        else if (ModeSettings.BallShapeModifier == (int)BallShape.Egg)
         {
             BallProperties.CurrentBall.transform.eulerAngles = Vector3.zero;
         }

@@ -152,7 +152,7 @@ public static class ModeSettings
         }
         // At least one of the first three course modifiers must stay on, as ChangeCourse also
         // keeps; otherwise one is picked at random.
-        if (!CourseModifiers[0] && !CourseModifiers[1] && !CourseModifiers[2])
+        if (!CourseModifiers[(int)CourseModifier.Flat_Lands] && !CourseModifiers[(int)CourseModifier.Hilly] && !CourseModifiers[(int)CourseModifier.Curves])
         {
             CourseModifiers[UnityEngine.Random.Range(0, 99) % 3] = true;
         }
@@ -200,7 +200,7 @@ public static class ModeSettings
         {
             // With all three of the first course modifiers on, none of them is named, since that
             // is the default state.
-            if (i < 3 && CourseModifiers[0] && CourseModifiers[1] && CourseModifiers[2])
+            if (i < 3 && CourseModifiers[(int)CourseModifier.Flat_Lands] && CourseModifiers[(int)CourseModifier.Hilly] && CourseModifiers[(int)CourseModifier.Curves])
             {
                 continue;
             }

@@ -92,7 +92,7 @@ public class ModifierMenu : MonoBehaviour
         ModeSettings.CourseModifiers[index] = !ModeSettings.CourseModifiers[index];
         // Undoes the toggle if it would turn off all of the first three course modifiers, so one
         // always stays on.
-        if (!ModeSettings.CourseModifiers[0] && !ModeSettings.CourseModifiers[1] && !ModeSettings.CourseModifiers[2])
+        if (!ModeSettings.CourseModifiers[(int)CourseModifier.Flat_Lands] && !ModeSettings.CourseModifiers[(int)CourseModifier.Hilly] && !ModeSettings.CourseModifiers[(int)CourseModifier.Curves])
         {
             ModeSettings.CourseModifiers[index] = !ModeSettings.CourseModifiers[index];
         }
@@ -103,9 +103,9 @@ public class ModifierMenu : MonoBehaviour
     {
         ModeSettings.BallModifiers[index] = !ModeSettings.BallModifiers[index];
 
-        // Ball modifier 1 and inverted sizing exclude each other; turning it on clears the
+        // No Grow and inverted sizing exclude each other; turning it on clears the
         // inversion.
-        if (ModeSettings.BallModifiers[1])
+        if (ModeSettings.BallModifiers[(int)BallModifier.No_Grow])
         {
             ModeSettings.InverseSizing = false;
         }
@@ -122,8 +122,8 @@ public class ModifierMenu : MonoBehaviour
     {
         ModeSettings.RandomToggle();
 
-        // Leaving random mode reapplies the rule that ball modifier 1 excludes inverted sizing.
-        if (!ModeSettings.RandomModifiers && (ModeSettings.BallModifiers[1]))
+        // Leaving random mode reapplies the rule that No Grow excludes inverted sizing.
+        if (!ModeSettings.RandomModifiers && (ModeSettings.BallModifiers[(int)BallModifier.No_Grow]))
         {
             ModeSettings.InverseSizing = false;
         }
@@ -182,9 +182,9 @@ public class ModifierMenu : MonoBehaviour
         }
 
         _inverseButton.text = ModeSettings.InverseSizing ? "✓" : string.Empty;
-        // Assumes the Button sits two levels above the label; inversion is locked while ball
-        // modifier 1 is on, unless modifiers are random.
-        _inverseButton.transform.parent.parent.GetComponent<Button>().interactable = !ModeSettings.BallModifiers[1] || ModeSettings.RandomModifiers;
+        // Assumes the Button sits two levels above the label; inversion is locked while No
+        // Grow is on, unless modifiers are random.
+        _inverseButton.transform.parent.parent.GetComponent<Button>().interactable = !ModeSettings.BallModifiers[(int)BallModifier.No_Grow] || ModeSettings.RandomModifiers;
         GeneralMenuProperties.MultiModeMenu.MultiModifierText.text = GeneralMenuProperties.SingleModeMenu.ModifierText.text;
 
         // Called with 0 so the single-player mode text picks up the new modifier label without

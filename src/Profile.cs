@@ -514,16 +514,16 @@ public class Profile
             case StatType.Gravity:
                 return GetInt(constString + System.Enum.GetName(typeof(Gravity), ModeSettings.GravityModifier) + " Gravity Used");
             case StatType.Course:
-                return GetInt(constString + (ModeSettings.CourseModifiers[0] ? "Flat " : string.Empty) + (ModeSettings.CourseModifiers[1] ? "Hilly " : string.Empty) +
-                    (ModeSettings.CourseModifiers[2] ? "Curves " : string.Empty) + "Generation Used");
+                return GetInt(constString + (ModeSettings.CourseModifiers[(int)CourseModifier.Flat_Lands] ? "Flat " : string.Empty) + (ModeSettings.CourseModifiers[(int)CourseModifier.Hilly] ? "Hilly " : string.Empty) +
+                    (ModeSettings.CourseModifiers[(int)CourseModifier.Curves] ? "Curves " : string.Empty) + "Generation Used");
             case StatType.Portal:
-                return GetInt(constString + "Portal Walls" + (ModeSettings.CourseModifiers[3] ? " Active" : " Not Active"));
+                return GetInt(constString + "Portal Walls" + (ModeSettings.CourseModifiers[(int)CourseModifier.Portal_Walls] ? " Active" : " Not Active"));
             case StatType.Sticky:
-                return GetInt(constString + "Sticky Ball" + (ModeSettings.BallModifiers[0] ? " Active" : " Not Active"));
+                return GetInt(constString + "Sticky Ball" + (ModeSettings.BallModifiers[(int)BallModifier.Sticky_Ball] ? " Active" : " Not Active"));
             case StatType.NoGrow:
-                return GetInt(constString + "No Grow" + (ModeSettings.BallModifiers[1] ? " Active" : " Not Active"));
+                return GetInt(constString + "No Grow" + (ModeSettings.BallModifiers[(int)BallModifier.No_Grow] ? " Active" : " Not Active"));
             case StatType.Invisiball:
-                return GetInt(constString + "Invisiball" + (ModeSettings.BallModifiers[2] ? " Active" : " Not Active"));
+                return GetInt(constString + "Invisiball" + (ModeSettings.BallModifiers[(int)BallModifier.Invisiball] ? " Active" : " Not Active"));
         }
         // Any StatType not listed here reads as 0.
         return 0;
@@ -567,20 +567,20 @@ public class Profile
         //Only set the rest of the modifiers on the first of a round, dont want any contradictory stats
         if (!ModeSettings.RandomModifiers || (constString != "Rounds Completed " && constString != "Rounds Won "))
         {
-            Set(constString + "Portal Walls" + (ModeSettings.CourseModifiers[3] ? " Active" : " Not Active"),
-                GetInt(constString + "Portal Walls" + (ModeSettings.CourseModifiers[3] ? " Active" : " Not Active")) + 1);
-            Set(constString + "Sticky Ball" + (ModeSettings.BallModifiers[0] ? " Active" : " Not Active"),
-                GetInt(constString + "Sticky Ball" + (ModeSettings.BallModifiers[0] ? " Active" : " Not Active")) + 1);
-            Set(constString + "No Grow" + (ModeSettings.BallModifiers[1] ? " Active" : " Not Active"),
-                GetInt(constString + "No Grow" + (ModeSettings.BallModifiers[1] ? " Active" : " Not Active")) + 1);
-            Set(constString + "Invisiball" + (ModeSettings.BallModifiers[2] ? " Active" : " Not Active"),
-                GetInt(constString + "Invisiball" + (ModeSettings.BallModifiers[2] ? " Active" : " Not Active")) + 1);
+            Set(constString + "Portal Walls" + (ModeSettings.CourseModifiers[(int)CourseModifier.Portal_Walls] ? " Active" : " Not Active"),
+                GetInt(constString + "Portal Walls" + (ModeSettings.CourseModifiers[(int)CourseModifier.Portal_Walls] ? " Active" : " Not Active")) + 1);
+            Set(constString + "Sticky Ball" + (ModeSettings.BallModifiers[(int)BallModifier.Sticky_Ball] ? " Active" : " Not Active"),
+                GetInt(constString + "Sticky Ball" + (ModeSettings.BallModifiers[(int)BallModifier.Sticky_Ball] ? " Active" : " Not Active")) + 1);
+            Set(constString + "No Grow" + (ModeSettings.BallModifiers[(int)BallModifier.No_Grow] ? " Active" : " Not Active"),
+                GetInt(constString + "No Grow" + (ModeSettings.BallModifiers[(int)BallModifier.No_Grow] ? " Active" : " Not Active")) + 1);
+            Set(constString + "Invisiball" + (ModeSettings.BallModifiers[(int)BallModifier.Invisiball] ? " Active" : " Not Active"),
+                GetInt(constString + "Invisiball" + (ModeSettings.BallModifiers[(int)BallModifier.Invisiball] ? " Active" : " Not Active")) + 1);
             string ballString = System.Enum.GetName(typeof(BallShape), ModeSettings.BallShapeModifier) + " Ball Used";
             string gravityString = System.Enum.GetName(typeof(Gravity), ModeSettings.GravityModifier) + " Gravity Used";
             // Course flags in order 0, 1, 2 give names like "Flat Hilly Generation Used"; with
             // none set the key is just "Generation Used".
-            string courseString = (ModeSettings.CourseModifiers[0] ? "Flat " : string.Empty) + (ModeSettings.CourseModifiers[1] ? "Hilly " : string.Empty) +
-                    (ModeSettings.CourseModifiers[2] ? "Curves " : string.Empty) + "Generation Used";
+            string courseString = (ModeSettings.CourseModifiers[(int)CourseModifier.Flat_Lands] ? "Flat " : string.Empty) + (ModeSettings.CourseModifiers[(int)CourseModifier.Hilly] ? "Hilly " : string.Empty) +
+                    (ModeSettings.CourseModifiers[(int)CourseModifier.Curves] ? "Curves " : string.Empty) + "Generation Used";
             Set(constString + ballString, GetInt(constString + ballString) + 1);
             Set(constString + gravityString, GetInt(constString + gravityString) + 1);
             Set(constString + courseString, GetInt(constString + courseString) + 1);
@@ -681,7 +681,7 @@ public class Profile
 
         // The achievement count is fixed at 30 in every constructor; keys beyond 29 are never
         // loaded.
-        Achievements = new bool[30];
+        Achievements = new bool[ProfileConsts.AchievementCount];
         for (int a = 0; a < Achievements.Length; a++)
         {
             Achievements[a] = GetBool("Achievement " + a);
@@ -709,7 +709,7 @@ public class Profile
         // Property setters are used here so each starting value is written to the save backend at
         // once.
         Name = profileName;
-        Achievements = new bool[30];
+        Achievements = new bool[ProfileConsts.AchievementCount];
         for (int a = 0; a < Achievements.Length; a++)
         {
             Set("Achievement " + a, false);
@@ -737,7 +737,7 @@ public class Profile
         ProfileNumber = profileNumber;
         _name = profileName;
 
-        Achievements = new bool[30];
+        Achievements = new bool[ProfileConsts.AchievementCount];
         // The handler is attached before the request so that the reply is not missed; saved fields
         // keep their defaults until it arrives.
         AirConsole.instance.onPersistentDataLoaded += OnPersistentDataLoaded;

@@ -132,10 +132,10 @@ public class SingleModeMenu : MonoBehaviour
                 return;
             }
         }
-        // Hole Grow is skipped while BallModifiers[1] or RandomModifiers is set.
+        // Hole Grow is skipped while No Grow or RandomModifiers is set.
         if (_lastModeSelected == 5)
         {
-            if (ModeSettings.BallModifiers[1] || ModeSettings.RandomModifiers)
+            if (ModeSettings.BallModifiers[(int)BallModifier.No_Grow] || ModeSettings.RandomModifiers)
             {
                 ChangeMode(change);
                 return;
