@@ -1,4 +1,4 @@
-// J15, AirConsole: phones as controllers, played through the example with `--social airconsole`
+// AirConsole: phones as controllers, played through the example with `--social airconsole`
 // and its `phone` commands. The phones' side is what the stand-in prints, one line per message a
 // phone receives ([phone N] or [all phones]); the screen's side is what `show` prints.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// BestFitExtensions, which every menu and the HUD use to give their Texts one size (J18), run in
+// BestFitExtensions, which every menu and the HUD use to give their Texts one size, run in
 // this process on plain UI objects: the bounds of a BestFit above an inactive Text, a Text with
 // nothing to measure, and the caller's list of strings left as it was.
 using System.Collections.Generic;

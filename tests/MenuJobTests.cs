@@ -1,4 +1,4 @@
-// The menu jobs (PLAN.md J1-J9, J16, J18-J20), each played through the example's Menu scene as a
+// The menu jobs, each played through the example's Menu scene as a
 // player drives it, then the rules those jobs rest on where a fault would show nowhere else: the
 // mode cycle's skips, the seed checks and the modifiers' exclusions.
 using System;
@@ -47,7 +47,7 @@ namespace Tests
         private static string Move(string axis, int value) => $"axis {axis} {value}\nframes 1\naxis {axis} 0\nframes 2\n";
 
         [Fact]
-        public void J1_FirstRunMakesProfilesMigratesOldProgressAndShowsTheMenu()
+        public void FirstRunMakesProfilesMigratesOldProgressAndShowsTheMenu()
         {
             var prefs = Prefs("\"Achievement 1\": 1, \"InvertX\": 1, \"Best Score 18 Hole \": 40");
             var shows = Shows(ExampleRun.Play(@"frames 2
@@ -84,7 +84,7 @@ quit
         }
 
         [Fact]
-        public void J2_SinglePlayerSetupCyclesModesChecksSeedsRanksBestsAndPlays()
+        public void SinglePlayerSetupCyclesModesChecksSeedsRanksBestsAndPlays()
         {
             var prefs = Prefs("\"Profile 1 Best Score 18 Hole \": 50, \"Profile 2 Best Score 18 Hole \": 45, \"Profile 3 Best Score Timed Grow \": 9, \"Profile 4 Best Score Timed Grow \": 12");
             var shows = Shows(ExampleRun.Play(@"frames 2
@@ -120,7 +120,7 @@ show
         }
 
         [Fact]
-        public void J3_ModifiersKeepACourseShapeExcludeAndShowInBothMenus()
+        public void ModifiersKeepACourseShapeExcludeAndShowInBothMenus()
         {
             var shows = Shows(ExampleRun.Play(@"frames 2
 click Single Player
@@ -156,7 +156,7 @@ show
         }
 
         [Fact]
-        public void J4_MultiplayerSetupSavesGuestsHandicapsAndInvertsAndPlays()
+        public void MultiplayerSetupSavesGuestsHandicapsAndInvertsAndPlays()
         {
             var prefs = ExampleRun.NewPrefs();
             var shows = Shows(ExampleRun.Play(@"frames 2
@@ -195,7 +195,7 @@ show
         }
 
         [Fact]
-        public void J5_ProfilesAreCreatedPagedRenamedInvertedAndDeleted()
+        public void ProfilesAreCreatedPagedRenamedInvertedAndDeleted()
         {
             var prefs = ExampleRun.NewPrefs();
             var shows = Shows(ExampleRun.Play(@"frames 2
@@ -250,7 +250,7 @@ quit
         }
 
         [Fact]
-        public void J6_SinglePlayerProfileAndSeatsAreChosenFromTheList()
+        public void SinglePlayerProfileAndSeatsAreChosenFromTheList()
         {
             var prefs = ExampleRun.NewPrefs();
             var shows = Shows(ExampleRun.Play(@"frames 2
@@ -316,7 +316,7 @@ show
         }
 
         [Fact]
-        public void J7_SettingsChangeResolutionWithCountdownVolumePromptsAndInvert()
+        public void SettingsChangeResolutionWithCountdownVolumePromptsAndInvert()
         {
             var prefs = ExampleRun.NewPrefs();
             var shows = Shows(ExampleRun.Play(@"frames 2
@@ -354,7 +354,7 @@ quit
         }
 
         [Fact]
-        public void J8_HelpPagesShowTheControlsForTheDeviceInUseAndMoreInfoLinks()
+        public void HelpPagesShowTheControlsForTheDeviceInUseAndMoreInfoLinks()
         {
             var output = ExampleRun.Play(@"frames 2
 click Help
@@ -387,7 +387,7 @@ show
         }
 
         [Fact]
-        public void J9_ControllerMovesSkipHiddenAndDisabledItemsArrowsChangeValuesAndCancelGoesBack()
+        public void ControllerMovesSkipHiddenAndDisabledItemsArrowsChangeValuesAndCancelGoesBack()
         {
             var shows = Shows(ExampleRun.Play("frames 2\n" + Move("Vertical", -1) + "show\npress Submit\nframes 1\n" + Move("Vertical", -1) + Move("Vertical", -1) +
                 Move("Vertical", -1) + "show\n" + Move("Vertical", 1) + Move("Horizontal", 1) + "wait 0.3\n" + Move("Horizontal", 1) + Move("Vertical", -1) + "show\npress Cancel\nframes 1\nshow\n"));
@@ -401,7 +401,7 @@ show
         }
 
         [Fact]
-        public void J16_MusicPlaysThroughThePlaylistSkipsAndKeepsItsVolume()
+        public void MusicPlaysThroughThePlaylistSkipsAndKeepsItsVolume()
         {
             var prefs = ExampleRun.NewPrefs();
             var shows = Shows(ExampleRun.Play(@"frames 2
@@ -425,7 +425,7 @@ quit
         }
 
         [Fact]
-        public void J18_TextIsRefittedWhenTheScreenChangesSize()
+        public void TextIsRefittedWhenTheScreenChangesSize()
         {
             var shows = Shows(ExampleRun.Play("frames 2\nshow\nresize 1024 768\nshow\nresize 1280 720\nshow\n"));
             var size = new Regex("Single Player/Text = \"Single Player\" \\(size (\\d+),");
@@ -439,7 +439,7 @@ quit
         }
 
         [Fact]
-        public void J19_ExpoModeFadesTheMenuToTheTitleWhenIdle()
+        public void ExpoModeFadesTheMenuToTheTitleWhenIdle()
         {
             var shows = Shows(ExampleRun.Play("frames 2\nwait 29\nshow\nwait 2.5\nshow\nmouse move 10 10\nwait 1.5\nshow\n", null, "--social", "expo"));
             Has(shows[0], "Single Player/Text");
@@ -451,7 +451,7 @@ quit
         }
 
         [Fact]
-        public void J20_BackFromTheMainMenuClosesTheGame()
+        public void BackFromTheMainMenuClosesTheGame()
         {
             var prefs = ExampleRun.NewPrefs();
             var output = ExampleRun.Play("frames 2\nclick Help\npress Cancel\nshow\npress Cancel\nshow\n", prefs);

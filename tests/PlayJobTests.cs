@@ -1,4 +1,4 @@
-// The play jobs (PLAN.md J10-J13, J17 and J7's in-play part), each played from the menu through the
+// The play jobs and the settings' in-play part, each played from the menu through the
 // example's Main Scene as a player drives it. A set seed (or a saved endless seed) gives a known
 // course, so its shots are known; random courses (multiplayer has no set seed) are played with
 // tiny strokes straight up, and holes are won there with the editor's Delete key (HoleCreation
@@ -55,7 +55,7 @@ namespace Tests
         private static JsonElement Ints(string prefs) => JsonDocument.Parse(File.ReadAllText(prefs)).RootElement.GetProperty("ints");
 
         [Fact]
-        public void J10_ASetSeedRoundIsAimedHoledFinishedAndReplayed()
+        public void ASetSeedRoundIsAimedHoledFinishedAndReplayed()
         {
             var shows = Shows(ExampleRun.Play(@"frames 2
 click Single Player
@@ -116,7 +116,7 @@ show
         }
 
         [Fact]
-        public void J10_TheLastStrokeBeforeTheLossCanStillDropIn()
+        public void TheLastStrokeBeforeTheLossCanStillDropIn()
         {
             // Seed 1234's first shot rests on the cup's rim; three strokes straight up grow the ball to
             // its last size before the loss, and a putt to the left drops it in.
@@ -140,7 +140,7 @@ show
         }
 
         [Fact]
-        public void J10_EndlessGameOverFitsTheScoreItShows()
+        public void EndlessGameOverFitsTheScoreItShows()
         {
             var shows = Shows(ExampleRun.Play("frames 2\nclick Single Player\nclick Mode/Right\nclick Mode/Right\nclick Play\nframes 2\n" + string.Concat(Enumerable.Repeat(Tiny, 5)) + "show\n"));
             Has(shows[0], "Card/Title = \"Game over!\"", "Card/Seed = \"\"", "Card/Final Score = \"Final Score: 0\"");
@@ -149,7 +149,7 @@ show
         }
 
         [Fact]
-        public void J10_EachModifierChangesPlay()
+        public void EachModifierChangesPlay()
         {
             const string again = "click Pause\nclick Main Menu\nframes 2\nclick Single Player\nclick Modifiers\nclick Default\n";
             var shows = Shows(ExampleRun.Play(@"frames 2
@@ -188,7 +188,7 @@ show
         }
 
         [Fact]
-        public void J10_RandomAndDailySeedsAndTheGrowModes()
+        public void RandomAndDailySeedsAndTheGrowModes()
         {
             var day = DateTime.Now.Date;
             var shows = Shows(ExampleRun.Play(@"frames 2
@@ -255,7 +255,7 @@ show
         }
 
         [Fact]
-        public void J13_EndlessHoleSavesTheRunTheBestTheStatsAndAnAward()
+        public void EndlessHoleSavesTheRunTheBestTheStatsAndAnAward()
         {
             // A player whose endless run is saved at its start (the seed of its first hole).
             var prefs = ExampleRun.NewPrefs();
@@ -310,7 +310,7 @@ show
         }
 
         [Fact]
-        public void J11_MatchPlayWithAGuestEndsEarlyAndCountsTheWin()
+        public void MatchPlayWithAGuestEndsEarlyAndCountsTheWin()
         {
             var prefs = ExampleRun.NewPrefs();
             var shows = Shows(ExampleRun.Play(@"frames 2
@@ -364,7 +364,7 @@ show
         }
 
         [Fact]
-        public void J11_StrokePlayHandicapsPutPlayersOutUntilOneIsLeft()
+        public void StrokePlayHandicapsPutPlayersOutUntilOneIsLeft()
         {
             var shows = Shows(ExampleRun.Play(@"frames 2
 click Multiplayer
@@ -389,7 +389,7 @@ show
         }
 
         [Fact]
-        public void J12_PauseSettingsZoomScorecardPlayAgainAndQuit()
+        public void PauseSettingsZoomScorecardPlayAgainAndQuit()
         {
             var shows = Shows(ExampleRun.Play(@"frames 2
 click Single Player
@@ -443,7 +443,7 @@ show
         }
 
         [Fact]
-        public void J7_InPlayInvertFollowsTheProfileOrSeatAndVolumeIsKept()
+        public void InPlayInvertFollowsTheProfileOrSeatAndVolumeIsKept()
         {
             var prefs = ExampleRun.NewPrefs();
             var shows = Shows(ExampleRun.Play(@"frames 2
@@ -491,7 +491,7 @@ show
         }
 
         [Fact]
-        public void J17_OnAPhoneTheHelpAndTheHintShowTouchControls()
+        public void OnAPhoneTheHelpAndTheHintShowTouchControls()
         {
             var shows = Shows(ExampleRun.Play("frames 2\nclick Help\nshow\nclick Back\nclick Single Player\nclick Play\nframes 2\nshow\n", null, "--platform", "Android"));
             Has(shows[0], "Controls/Touch/Line 1 = \"Drag and release to shoot.\"");
@@ -500,7 +500,7 @@ show
         }
 
         [Fact]
-        public void J17_TheTutorialHintShowsForANewPlayerUntilAHoleIsDone()
+        public void TheTutorialHintShowsForANewPlayerUntilAHoleIsDone()
         {
             var shows = Shows(ExampleRun.Play(@"frames 2
 click Single Player

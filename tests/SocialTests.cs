@@ -1,4 +1,4 @@
-// J14, social platforms: each played through the example's scenes with its option, asserting on
+// Social platforms: each played through the example's scenes with its option, asserting on
 // the lines the stand-ins print; then the rules in SocialSystemToggle that route scores and awards
 // (the table, leaderboard or stat by mode and award, a guest or a signed-in user, signed in or not,
 // the first platform on), run in this process with the example's lists.
@@ -35,7 +35,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_GameJoltTakesAGuestScoreOnTheModesTableAndUnlocksTheRoundsTrophies()
+        public void GameJoltTakesAGuestScoreOnTheModesTableAndUnlocksTheRoundsTrophies()
         {
             // Timed Grow ends when the ball has grown nine times, every 15 s.
             var output = ExampleRun.Play("frames 2\nclick Single Player\nclick Mode/Left\nclick Mode/Left\nclick Mode/Left\nclick Play\nwait 136\nquit\n", null, "--social", "gamejolt");
@@ -47,7 +47,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_GooglePlaySignsInFromTheMenuKeepsTheFlagReportsAndOpensBoards()
+        public void GooglePlaySignsInFromTheMenuKeepsTheFlagReportsAndOpensBoards()
         {
             // Signed out last time: no sign-in on start; the first button press signs in.
             var prefs = Prefs("{\"ints\":{\"Play Log In\":0},\"floats\":{},\"strings\":{}}");
@@ -66,7 +66,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_GameCenterSignsInOnStartReportsAndOpensBoards()
+        public void GameCenterSignsInOnStartReportsAndOpensBoards()
         {
             var output = ExampleRun.Play("frames 2\nshow\nclick Leaderboards\nclick Achievements\n" + EndlessGameOver + "show\nquit\n", null, "--platform", "IPhonePlayer");
             Assert.Contains("Play In/Achievements/Text", output);
@@ -80,7 +80,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_KartridgeResubmitsBestsAcrossProfilesOnSignInSendsScoresAndShutsDownOnce()
+        public void KartridgeResubmitsBestsAcrossProfilesOnSignInSendsScoresAndShutsDownOnce()
         {
             // Bests of none, 40 and 25: the lowest counts in 18 Hole, the highest in Endless.
             var prefs = Prefs(@"{""ints"":{""Profile 1 Best Score 18 Hole "":40,""Profile 2 Best Score 18 Hole "":25,""Profile 1 Best Score Endless "":40,
